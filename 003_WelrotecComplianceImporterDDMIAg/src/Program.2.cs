@@ -1,0 +1,25 @@
+using Welrotec.Compliance.Importer.DDMIAgent;
+
+namespace Welrotec.Compliance.Importer.DDMIAgent
+{
+    /// <summary>
+    /// Different type of messages.
+    /// </summary>
+    public enum MessageType
+    {
+        /// <summary>
+        /// An error message.
+        /// </summary>
+        Error = 1,
+
+        /// <summary>
+        /// warning message.
+        /// </summary>
+        Warning = 2,
+
+        /// <summary>
+        /// Informational message.
+        /// </summary>
+        Informational = 3
+    }
+}

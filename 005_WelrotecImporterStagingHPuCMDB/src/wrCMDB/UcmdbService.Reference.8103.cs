@@ -1,0 +1,4 @@
+namespace Welrotec.Importer.Staging.HPuCMDB.wrCMDB {
+    
+    
+}
