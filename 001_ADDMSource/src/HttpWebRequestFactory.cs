@@ -8,6 +8,10 @@ namespace ADDMSource
         IHttpWebRequest Create(string uri);
     }
 
+    /// <summary>
+    /// The request members are grouped behind this interface so a factory can supply the object
+    /// that does the request.
+    /// </summary>
     public interface IHttpWebRequest
     {
         string Method { get; set; }
