@@ -1,4 +1,0 @@
-namespace Welrotec.Importer.Staging.HPuCMDB.wrCMDB {
-    
-    
-}
