@@ -37,14 +37,14 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
             {
                 m_xmlReader.MoveToContent();
 
-                while (m_xmlReader.Read())
+                while (!m_xmlReader.EOF)
                 {
                     if (m_xmlReader.NodeType == XmlNodeType.Element)
                     {
                         // This runs before the dir check for every element, so hardware elements
                         // anywhere in the document are captured. If it consumes an element, the
-                        // reader moves on and the loop's next Read may skip the node after it.
-                        ScrapeComputerInfo();
+                        // reader already stands on the next node, which is examined without a Read.
+                        if (ScrapeComputerInfo()) { continue; }
 
                         if (IsDirElement())
                         {
@@ -64,8 +64,10 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
                                     yield return child;
                                 }
                             }
+                            continue;
                         }
                     }
+                    m_xmlReader.Read();
                 }
             }
         }
@@ -98,7 +100,7 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
         /// source, the fallback writes only while the field is still null, so the primary wins
         /// whatever the order. Values that fail integer parsing are ignored.
         /// </summary>
-        private void ScrapeComputerInfo()
+        private bool ScrapeComputerInfo()
         {
             if (String.Equals("hwAssetTag", m_xmlReader.Name, StringComparison.InvariantCultureIgnoreCase))
             {
@@ -350,6 +352,11 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
                 }
 
             }
+            else
+            {
+                return false;
+            }
+            return true;
         }
 
         public override object GetValue(int i)

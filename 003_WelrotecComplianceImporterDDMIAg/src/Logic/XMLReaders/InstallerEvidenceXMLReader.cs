@@ -30,17 +30,18 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMlReaders
             {
                 m_xmlReader.MoveToContent();
 
-                while (m_xmlReader.Read())
+                while (!m_xmlReader.EOF)
                 {
                     if (IsInstalledAppElement())
                     {
                         // ReadFrom consumes the whole element and leaves the reader on the next
-                        // node. The loop's Read can then skip that node, so two matching elements
-                        // with nothing between them may lose the second one.
+                        // node, so that node is examined next without another Read.
                         XElement element = XNode.ReadFrom(m_xmlReader) as XElement;
 
                         yield return element;
+                        continue;
                     }
+                    m_xmlReader.Read();
                 }
             }
         }
