@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace uCMDBStaging.Tests
+{
+    public class StagingTests
+    {
+        static readonly string Part = Path.Combine(TestCommon.StubProcess.RepositoryRoot, "005_WelrotecImporterStagingHPuCMDB");
+        static readonly string SettingsFile = Path.Combine(Part, "FNMPuCMDBSettings.xml");
+
+        // Runs uCMDBStage.Main with the arguments and gives back its exit code and console output.
+        static int Run(out string output, params string[] args)
+        {
+            TextWriter saved = Console.Out;
+            var writer = new StringWriter();
+            Console.SetOut(writer);
+            try
+            {
+                Type stage = Type.GetType("Welrotec.Importer.Staging.HPuCMDB.uCMDBStage, uCMDBStaging");
+                return (int)stage.Assembly.EntryPoint.Invoke(null, new object[] { args });
+            }
+            finally
+            {
+                Console.SetOut(saved);
+                output = writer.ToString();
+            }
+        }
+
+        static string NewFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ucmdbstaging-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Environment.CurrentDirectory = dir;
+            return dir;
+        }
+
+        [Fact]
+        public void HelpShowsTheOptionsAndEndsWithMinusOne()
+        {
+            NewFolder();
+            Assert.Equal(-1, Run(out string output, "-h"));
+            Assert.Contains("-g <file>", output);
+            Assert.Contains("-m <method>", output);
+        }
+
+        [Fact]
+        public void GenerateWritesTheSchemaScriptToAFileAndToTheConsole()
+        {
+            string file = Path.Combine(NewFolder(), "schema.sql");
+            Assert.Equal(0, Run(out _, "-x", SettingsFile, "-g", file));
+            string script = File.ReadAllText(file);
+            Assert.Contains("EXECUTE ('CREATE DATABASE uCMDB_Staging')", script);
+            Assert.Contains("CREATE TABLE dbo.uCMDBStagingDatabaseConfiguration", script);
+            Assert.Contains("CREATE PROCEDURE [dbo].[SetuCMDBStagingDatabaseConfiguration]", script);
+            Assert.Contains("EXEC dbo.SetuCMDBStagingDatabaseConfiguration 'SchemaVersion', '1.3'", script);
+            Assert.Contains("CREATE TABLE dbo.ci_Node\n(\n\tID uniqueidentifier,\n\tType nvarchar(32),\n\tName nvarchar(256),\n\tMemorySize bigint,\n\tLastModifiedTime datetime\n)", script);
+            Assert.Contains("CREATE INDEX IX_ci_Node_ID ON dbo.ci_Node(ID)", script);
+            Assert.Contains("CREATE TABLE dbo.ci_CPU\n(\n\tID uniqueidentifier,\n\tName nvarchar(128),\n\tCoreNumber int,\n\tCpuClockSpeed float,\n\tIsVirtual bit\n)", script);
+            Assert.Contains("CREATE TABLE dbo.link_ComputerCPU\n(\n\tEnd1 uniqueidentifier,\n\tEnd2 uniqueidentifier\n)", script);
+            Assert.DoesNotContain("IX_link_ComputerCPU", script);
+            Assert.Contains("CREATE VIEW [dbo].[NodeCPU]", script);
+
+            Assert.Equal(0, Run(out string output, "-x", SettingsFile, "-g", "-"));
+            Assert.Contains(script, output);
+        }
+    }
+}
