@@ -536,8 +536,9 @@ namespace ADDMSource
 			{
 				SetADDMStagingState(settings, "success");
 
-				// This runs only on success, after the "success" state is written.
-				SetADDMImportSoftwareKeyOption(settings);
+				// This runs only on success with a database, after the "success" state is written.
+				if (settings.staging.doDatabase)
+					SetADDMImportSoftwareKeyOption(settings);
 
 				Logger.LogMessage(MessageType.Informational, ADDMSource.Properties.Resources.LogMsgCompletedSuccess);
 				Logger.LogMessage(MessageType.Informational, ADDMSource.Properties.Resources.LogMsgCompletedSuccessTime, (float)sw.ElapsedMilliseconds / 1000.0);
