@@ -1,0 +1,17 @@
+using Xunit;
+
+namespace DDMIAgent.Tests
+{
+    public class CommandLineTests
+    {
+        [Fact]
+        public void AMissingDatabaseOptionPrintsTheUsageAndDoesNothing()
+        {
+            string errors;
+            string output = ProgramRunner.Main(out errors, "-s", "/no/such/folder", "-n", "3");
+
+            Assert.Equal("", output);
+            Assert.StartsWith("Required Parameters:", errors);
+        }
+    }
+}
