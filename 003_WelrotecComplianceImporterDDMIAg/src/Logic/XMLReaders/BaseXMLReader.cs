@@ -38,34 +38,9 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
             get { return GetValue(i); }
         }
 
-        public string GetName(int i)
-        {
-            return i.ToString();
-        }
-
-        public int GetOrdinal(string name)
-        {
-            return Int32.Parse(name);
-        }
-
         public bool IsClosed
         {
             get { return m_disposed; }
-        }
-
-        public int Depth
-        {
-            get { return 0; }
-        }
-
-        public int RecordsAffected
-        {
-            get { return -1; }
-        }
-
-        public bool NextResult()
-        {
-            return false;
         }
 
         public void Close()
@@ -84,6 +59,11 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
             m_disposed = true;
         }
 
+        public string GetName(int i) { throw new NotSupportedException(); }
+        public int GetOrdinal(string name) { throw new NotSupportedException(); }
+        public int Depth { get { throw new NotSupportedException(); } }
+        public int RecordsAffected { get { throw new NotSupportedException(); } }
+        public bool NextResult() { throw new NotSupportedException(); }
         public DataTable GetSchemaTable() { throw new NotSupportedException(); }
         public object this[string name] { get { throw new NotSupportedException(); } }
         public bool GetBoolean(int i) { throw new NotSupportedException(); }
