@@ -91,7 +91,7 @@ namespace BRIVIRENDataExportUtility.Library
         /// </summary>
         private static string GetQuery(string QueryName)
         {
-            string xlsFile = AppDomain.CurrentDomain.BaseDirectory + "\\Queries\\" + QueryName + ".txt";
+            string xlsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Queries", QueryName + ".txt");
             StreamReader fileReader = new StreamReader(xlsFile);
             var queryString = fileReader.ReadToEnd();
             fileReader.Close();
