@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using TestCommon;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -10,6 +13,14 @@ namespace uCMDBStaging.Tests
     {
         static readonly string Part = Path.Combine(TestCommon.StubProcess.RepositoryRoot, "005_WelrotecImporterStagingHPuCMDB");
         static readonly string SettingsFile = Path.Combine(Part, "FNMPuCMDBSettings.xml");
+        static readonly string Topology = Path.Combine(StubProcess.RepositoryRoot, "stubs", "uCMDB", "topology.xml");
+        static readonly XNamespace T = "http://schemas.hp.com/ucmdb/1/types";
+        static readonly XNamespace P = "http://schemas.hp.com/ucmdb/1/types/props";
+
+        static StubProcess Cmdb(params string[] options)
+        {
+            return new StubProcess("uCMDB", new[] { "0", Topology, "admin", "admin" }.Concat(options).ToArray());
+        }
 
         // Runs uCMDBStage.Main with the arguments and gives back its exit code and console output.
         static int Run(out string output, params string[] args)
@@ -65,6 +76,24 @@ namespace uCMDBStaging.Tests
 
             Assert.Equal(0, Run(out string output, "-x", SettingsFile, "-g", "-"));
             Assert.Contains(script, output);
+        }
+    
+        [Fact]
+        public void StageWritesOneXmlFilePerMapping()
+        {
+            string dir = NewFolder();
+            using (StubProcess cmdb = Cmdb())
+            {
+                Assert.Equal(0, Run(out _, "-x", SettingsFile, "-s", "127.0.0.1:" + cmdb.Port, "-m", "stage", "-f", dir));
+            }
+            XElement nodes = XElement.Load(Path.Combine(dir, "Nodes.xml"));
+            Assert.Equal(new[] { "app01", "db01" }, nodes.Descendants(T + "CINode").Single(n => (string)n.Element(T + "label") == "Node")
+                .Descendants(T + "CI").Select(ci => ci.Descendants(P + "strProp").Single().Element(P + "value").Value));
+            Assert.Equal(3, nodes.Descendants(T + "CINode").Single(n => (string)n.Element(T + "label") == "IpAddress").Descendants(T + "CI").Count());
+            Assert.Equal(3, nodes.Descendants(T + "relation").Count());
+            XElement cpus = XElement.Load(Path.Combine(dir, "CPUs.xml"));
+            Assert.Equal(3, cpus.Descendants(T + "CI").Count());
+            Assert.Equal(3, cpus.Descendants(T + "relation").Count());
         }
     }
 }
