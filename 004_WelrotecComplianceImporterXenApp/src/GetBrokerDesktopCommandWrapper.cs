@@ -1097,7 +1097,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
             }
         }
 
-        public SessionState? SessionState
+        public Citrix.Broker.Admin.SDK.SessionState? SessionState
         {
             get
             {
