@@ -39,8 +39,8 @@ namespace TestCommon
             }
             if (Port == 0)
                 throw new InvalidOperationException("stand-in " + name + " did not start");
-            m_process.OutputDataReceived += (s, e) => { };
-            m_process.BeginOutputReadLine();
+            StreamReader output = m_process.StandardOutput; // drained on (Mono refuses async reads after sync ones)
+            new System.Threading.Thread(() => output.ReadToEnd()) { IsBackground = true }.Start();
         }
 
         public static string RepositoryRoot
