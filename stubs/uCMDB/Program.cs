@@ -5,7 +5,7 @@
 // credentials. Usage:
 //   uCMDB <port> <topology.xml> <username> <password> [--chunk-size N] [--fail-chunk N]
 // A result of more than N CIs and relations (default 1000) is handed out in chunks of N;
-// --fail-chunk N makes the first pull of chunk N fail, as a server that is not ready yet.
+// --fail-chunk N makes the first pull of a chunk N fail once, as a server that is not ready yet.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +29,6 @@ namespace UcmdbStub
         static int s_ChunkSize = 1000;
         static int s_FailChunk;
         static readonly Dictionary<string, List<XElement>> s_Chunks = new Dictionary<string, List<XElement>>();
-        static readonly HashSet<string> s_Failed = new HashSet<string>();
 
         public static int Main(string[] args)
         {
@@ -141,8 +140,11 @@ namespace UcmdbStub
                     int number = (int)chunkRequest.Element(T + "chunkNumber");
                     if (key == null || !s_Chunks.ContainsKey(key) || number < 1 || number > s_Chunks[key].Count)
                         throw new InvalidOperationException("Chunk " + number + " of " + key + " does not exist");
-                    if (number == s_FailChunk && s_Failed.Add(key + "/" + number))
+                    if (number == s_FailChunk)
+                    {
+                        s_FailChunk = 0;
                         throw new InvalidOperationException("Chunk " + number + " is not ready");
+                    }
                     return new XElement(Q + "pullTopologyMapChunksResponse", s_Chunks[key][number - 1]);
 
                 case "releaseChunks":

@@ -95,5 +95,36 @@ namespace uCMDBStaging.Tests
             Assert.Equal(3, cpus.Descendants(T + "CI").Count());
             Assert.Equal(3, cpus.Descendants(T + "relation").Count());
         }
+    
+        [Fact]
+        public void AChunkThatFailsIsPulledAgain()
+        {
+            string dir = NewFolder();
+            string output;
+            using (StubProcess cmdb = Cmdb("--chunk-size", "3", "--fail-chunk", "2"))
+            {
+                Assert.Equal(0, Run(out output, "-x", SettingsFile, "-s", "127.0.0.1:" + cmdb.Port, "-m", "stage", "-f", dir));
+            }
+            Assert.Contains("Chunk 2 is not ready", output);
+            XElement nodes = XElement.Load(Path.Combine(dir, "Nodes.xml"));
+            Assert.Equal(5, nodes.Descendants(T + "CI").Count());
+            Assert.Equal(3, nodes.Descendants(T + "relation").Count());
+        }
+
+        [Fact]
+        public void AnUnknownQueryNameStopsTheImport()
+        {
+            string dir = NewFolder();
+            string settings = Path.Combine(dir, "settings.xml");
+            File.WriteAllText(settings, File.ReadAllText(SettingsFile).Replace("FNMP_Nodes", "FNMP_Missing"));
+            string output;
+            using (StubProcess cmdb = Cmdb())
+            {
+                Assert.Equal(1, Run(out output, "-x", settings, "-s", "127.0.0.1:" + cmdb.Port, "-m", "stage", "-f", dir));
+            }
+            Assert.Contains("Query FNMP_Missing does not exist", output);
+            Assert.False(File.Exists(Path.Combine(dir, "Nodes.xml")));
+            Assert.False(File.Exists(Path.Combine(dir, "CPUs.xml")));
+        }
     }
 }
