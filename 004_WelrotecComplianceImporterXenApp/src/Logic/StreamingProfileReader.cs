@@ -29,7 +29,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
         static extern UInt32 CloseRegKey(IntPtr p_CurrenKeyHandle);
 
         [DllImport("offreg.dll", EntryPoint = "OREnumKey", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-        static extern UInt32 GetChildKeyNames(IntPtr p_CurrenKeyHandle, Int32 p_Index, char[] p_ChildKeyNameBuffer, ref Int32 p_BufferSize, IntPtr p_ClassBuffer, IntPtr p_ClassBufferSize, IntPtr p_LastWriteTime);
+        static extern UInt32 GetChildKeyNames(IntPtr p_CurrenKeyHandle, Int32 p_Index, [In, Out] char[] p_ChildKeyNameBuffer, ref Int32 p_BufferSize, IntPtr p_ClassBuffer, IntPtr p_ClassBufferSize, IntPtr p_LastWriteTime);
 
         [DllImport("offreg.dll", EntryPoint = "ORGetValue", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
         static extern UInt32 GetRegValue(IntPtr p_CurrenKeyHandle, string p_SubKeyName, string p_SubKeyValueName, out UInt32 p_KeyType, byte[] p_KeyData, ref Int32 p_KeyDataSize);
