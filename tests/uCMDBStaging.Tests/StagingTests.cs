@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -38,6 +40,51 @@ namespace uCMDBStaging.Tests
                 Console.SetOut(saved);
                 output = writer.ToString();
             }
+        }
+
+        // The SQL Server stand-in with the staging database of 005's own -g script.
+        static StubProcess SqlServer(string dir, out string connection)
+        {
+            string script = Path.Combine(dir, "schema.sql");
+            Assert.Equal(0, Run(out _, "-x", SettingsFile, "-g", script));
+            var server = new StubProcess("SqlServer", "0", Path.Combine(dir, "data"), "--script", script);
+            connection = "Data Source=127.0.0.1," + server.Port + ";Initial Catalog=uCMDB_Staging;User ID=sa;Password=sa";
+            return server;
+        }
+
+        // The rows of a query, each as its columns joined with '|'.
+        static List<string> Rows(string connection, string query)
+        {
+            var rows = new List<string>();
+            using (var db = new SqlConnection(connection))
+            {
+                db.Open();
+                using (SqlDataReader reader = new SqlCommand(query, db).ExecuteReader())
+                {
+                    while (reader.Read())
+                    {
+                        var values = new string[reader.FieldCount];
+                        for (int i = 0; i < values.Length; i++)
+                            values[i] = Convert.ToString(reader.GetValue(i), System.Globalization.CultureInfo.InvariantCulture);
+                        rows.Add(string.Join("|", values));
+                    }
+                }
+            }
+            return rows;
+        }
+
+        // The topology of the stand-in's data file in the tables, with row counts and the state.
+        static void AssertLoaded(string db)
+        {
+            Assert.Equal(new[] { "0a1b2c3d-4e5f-4071-8293-a4b5c6d7e8f9|node|app01|16384|05/01/2024 10:15:00", "1b2c3d4e-5f60-4172-8394-b5c6d7e8f90a|node|db01|65536|05/02/2024 08:30:00" },
+                Rows(db, "SELECT ID, Type, Name, MemorySize, LastModifiedTime FROM dbo.ci_Node ORDER BY Name"));
+            Assert.Equal(new[] { "10.0.0.11", "10.0.0.12", "10.0.1.12" }, Rows(db, "SELECT Address FROM dbo.ci_IpAddress ORDER BY Address"));
+            Assert.Contains("1b2c3d4e-5f60-4172-8394-b5c6d7e8f90a|4e5f6071-8293-4a05-c6d7-e8f90a1b2c3d", Rows(db, "SELECT End1, End2 FROM dbo.link_NodeIpAddress"));
+            Assert.Equal(new[] { "vCPU|2|2400.5|True", "Xeon Gold 6230|20|2100|False", "Xeon Gold 6230|20|2100|False" },
+                Rows(db, "SELECT Name, CoreNumber, CpuClockSpeed, IsVirtual FROM dbo.ci_CPU ORDER BY CoreNumber"));
+            Assert.Equal(3, Rows(db, "SELECT End1 FROM dbo.link_ComputerCPU").Count);
+            Assert.Equal(new[] { "SchemaVersion|1.3", "StagingState|success", "ci_CPU|3", "ci_IpAddress|3", "ci_Node|2", "link_ComputerCPU|3", "link_NodeIpAddress|3" },
+                Rows(db, "SELECT Property, Value FROM dbo.uCMDBStagingDatabaseConfiguration").OrderBy(r => r, StringComparer.Ordinal));
         }
 
         static string NewFolder()
@@ -125,6 +172,62 @@ namespace uCMDBStaging.Tests
             Assert.Contains("Query FNMP_Missing does not exist", output);
             Assert.False(File.Exists(Path.Combine(dir, "Nodes.xml")));
             Assert.False(File.Exists(Path.Combine(dir, "CPUs.xml")));
+        }
+    
+        [Fact]
+        public void StreamLoadsAChunkedResultIntoTheTables()
+        {
+            string dir = NewFolder();
+            using (StubProcess sql = SqlServer(dir, out string db))
+            using (StubProcess cmdb = Cmdb("--chunk-size", "3"))
+            {
+                Assert.Equal(0, Run(out string output, "-x", SettingsFile, "-s", "127.0.0.1:" + cmdb.Port, "-c", db, "-m", "stream", "-f", dir));
+                Assert.Contains("The result comes in 3 chunks.", output);
+                AssertLoaded(db);
+                Assert.False(File.Exists(Path.Combine(dir, "Nodes.xml")));
+            }
+        }
+
+        [Fact]
+        public void StagedWritesTheFilesAndLoadsThem()
+        {
+            string dir = NewFolder();
+            using (StubProcess sql = SqlServer(dir, out string db))
+            using (StubProcess cmdb = Cmdb())
+            {
+                Assert.Equal(0, Run(out string output, "-x", SettingsFile, "-s", "127.0.0.1:" + cmdb.Port, "-c", db, "-m", "staged", "-f", dir));
+                Assert.Contains("Imported 2 rows into table ci_Node from file " + Path.Combine(dir, "Nodes.xml"), output);
+                AssertLoaded(db);
+            }
+        }
+
+        [Fact]
+        public void PrestagedLoadsTheStagedFilesWithoutTheServer()
+        {
+            string dir = NewFolder();
+            using (StubProcess cmdb = Cmdb())
+            {
+                Assert.Equal(0, Run(out _, "-x", SettingsFile, "-s", "127.0.0.1:" + cmdb.Port, "-m", "stage", "-f", dir));
+            }
+            using (StubProcess sql = SqlServer(dir, out string db))
+            {
+                Assert.Equal(0, Run(out _, "-x", SettingsFile, "-s", "127.0.0.1:1", "-c", db, "-m", "prestaged", "-f", dir));
+                AssertLoaded(db);
+            }
+        }
+
+        [Fact]
+        public void AWrongPasswordFailsTheImportAndItsState()
+        {
+            string dir = NewFolder();
+            using (StubProcess sql = SqlServer(dir, out string db))
+            using (StubProcess cmdb = Cmdb())
+            {
+                Assert.Equal(1, Run(out string output, "-x", SettingsFile, "-s", "127.0.0.1:" + cmdb.Port, "-p", "wrong", "-c", db, "-m", "stream", "-f", dir));
+                Assert.Contains("Check the user name and password", output);
+                Assert.Contains("StagingState|failed", Rows(db, "SELECT Property, Value FROM dbo.uCMDBStagingDatabaseConfiguration"));
+                Assert.Empty(Rows(db, "SELECT ID FROM dbo.ci_Node"));
+            }
         }
     }
 }
