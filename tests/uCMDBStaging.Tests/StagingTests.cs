@@ -211,7 +211,9 @@ namespace uCMDBStaging.Tests
             }
             using (StubProcess sql = SqlServer(dir, out string db))
             {
-                Assert.Equal(0, Run(out _, "-x", SettingsFile, "-s", "127.0.0.1:1", "-c", db, "-m", "prestaged", "-f", dir));
+                // a second load replaces the rows of the first (tables are emptied before each load)
+                for (int run = 0; run < 2; run++)
+                    Assert.Equal(0, Run(out _, "-x", SettingsFile, "-s", "127.0.0.1:1", "-c", db, "-m", "prestaged", "-f", dir));
                 AssertLoaded(db);
             }
         }
