@@ -40,7 +40,7 @@ namespace SqlServerStandIn
         {
             var o = new TdsOut();
             using (var s = new Session(cats, "master", o) { Echo = true })
-                foreach (string batch in Regex.Split(File.ReadAllText(file), @"^[ \t]*GO[ \t]*\r?$", RegexOptions.Multiline | RegexOptions.IgnoreCase))
+                foreach (string batch in Regex.Split(File.ReadAllText(file), @"^[ \t]*GO[ \t]*(?:\r?\n|\r?\z)", RegexOptions.Multiline | RegexOptions.IgnoreCase))
                 {
                     if (batch.Trim().Length == 0) continue;
                     s.Batch(batch);

@@ -236,6 +236,7 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
             string Last(string n) { n = n.Trim('"', '[', ']'); int dot = n.LastIndexOf('.'); return dot < 0 ? n : n.Substring(dot + 1); }
             if ((m = Regex.Match(msg, @"^no such (?:table|view): (.+)$")).Success) return new SqlError(208, "Invalid object name '" + Last(m.Groups[1].Value) + "'.");
             if ((m = Regex.Match(msg, @"^no such column: (.+)$")).Success) return new SqlError(207, "Invalid column name '" + Last(m.Groups[1].Value) + "'.");
+            if ((m = Regex.Match(msg, @"^ambiguous column name: (.+)$")).Success) return new SqlError(209, "Ambiguous column name '" + Last(m.Groups[1].Value) + "'.");
             if ((m = Regex.Match(msg, @"^(?:table|index|view) (.+) already exists$")).Success) return new SqlError(2714, "There is already an object named '" + Last(m.Groups[1].Value) + "' in the database.");
             if ((m = Regex.Match(msg, @"^NOT NULL constraint failed: (.+)\.(.+)$")).Success)
                 return new SqlError(515, "Cannot insert the value NULL into column '" + m.Groups[2].Value + "', table '" + m.Groups[1].Value + "'; column does not allow nulls. INSERT fails.");
@@ -489,7 +490,8 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
             if (into > 0)
             {
                 int j = into + 1; string name = Name(t, ref j);
-                string sql = Tr(t, 0, into, c) + " " + Tr(t, j, t.Count, c);
+                var rest = t.Take(into).Concat(t.Skip(j)).ToList();
+                string sql = Tr(rest, 0, rest.Count, c);
                 NonQuery((name.StartsWith("#") ? "CREATE TEMP TABLE " : "CREATE TABLE db.") + Ident(name) + " AS " + sql, c);
                 rowCount = (long)Scalar("SELECT count(*) FROM " + Ident(name), null);
                 Done(sc, 0xC1, rowCount);

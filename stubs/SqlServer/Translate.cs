@@ -131,7 +131,7 @@ namespace SqlServerStandIn
                             if (next != null && next.Sym("(")) e = Close(t, i + 1) + 1; else e = i + 2;
                             string lim = Tr(t, i + 1, e, c); i = e - 1;
                             if (i + 1 < b && (t[i + 1].Is("PERCENT") || t[i + 1].Is("WITH")))
-                                throw new SqlError(50000, "The SQL Server stand-in does not run TOP ... " + t[i + 1].Text.ToUpperInvariant() + ".");
+                                throw new SqlError(50000, "The SQL Server stand-in does not run TOP ... " + (t[i + 1].Is("WITH") ? "WITH TIES" : "PERCENT") + ".");
                             limits.Push(new KeyValuePair<int, string>(depth, lim));
                             break;
                         }
