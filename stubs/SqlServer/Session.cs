@@ -243,6 +243,7 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
             if ((m = Regex.Match(msg, @"^UNIQUE constraint failed: ([^.]+)\.")).Success)
                 return new SqlError(2627, "Violation of PRIMARY KEY or UNIQUE KEY constraint. Cannot insert duplicate key in object 'dbo." + m.Groups[1].Value + "'.");
             if ((m = Regex.Match(msg, "^near \"(.*)\": syntax error$")).Success) return new SqlError(102, "Incorrect syntax near '" + m.Groups[1].Value + "'.");
+            if (msg.StartsWith("Conversion failed")) return new SqlError(msg.Contains("date") ? 241 : 245, msg);
             if (msg.StartsWith("incomplete input")) return new SqlError(102, "Incorrect syntax near the end of the batch.");
             if ((m = Regex.Match(msg, @"^no such function: (.+)$")).Success) return new SqlError(195, "'" + m.Groups[1].Value + "' is not a recognized built-in function name.");
             return new SqlError(50000, "The SQL Server stand-in (SQLite) failed: " + msg);
@@ -700,6 +701,7 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
                 if (d.StartsWith("float") || d.StartsWith("real") || d.StartsWith("decimal") || d.StartsWith("numeric") || d.Contains("money")) return Convert.ToDouble(v, Inv);
             }
             catch (FormatException) { throw new SqlError(245, "Conversion failed when converting the value '" + Str(v) + "' to data type " + type + "."); }
+            catch (OverflowException) { throw new SqlError(8115, "Arithmetic overflow error converting expression to data type " + type + "."); }
             return v;
         }
 
@@ -739,6 +741,8 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
             db.CreateFunction("t_datetime", (object x) => Null(x) ? null : Fmt(D(x)));
             db.CreateFunction("t_guid", (object x) => Null(x) ? null : Guid.Parse(Str(x)).ToString("D").ToUpperInvariant());
             db.CreateFunction("t_str", (object x) => Str(x));
+            db.CreateFunction("t_int", (object x) => Null(x) ? null : Coerce(x, "int"));
+            db.CreateFunction("t_real", (object x) => Null(x) ? null : Coerce(x, "float"));
             db.CreateFunction("year", (object x) => Null(x) ? null : (object)(long)D(x).Year);
             db.CreateFunction("month", (object x) => Null(x) ? null : (object)(long)D(x).Month);
             db.CreateFunction("day", (object x) => Null(x) ? null : (object)(long)D(x).Day);

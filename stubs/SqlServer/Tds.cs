@@ -261,6 +261,7 @@ namespace SqlServerStandIn
             catch (IOException) { }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (Exception e) { Console.Error.WriteLine("SQL Server stand-in: connection dropped: " + e.Message); }
             finally { if (session != null) session.Dispose(); client.Close(); }
         }
 
@@ -304,18 +305,25 @@ namespace SqlServerStandIn
             if (type == 0x12) { Send(Prelogin()); return; }
             if (type == 0x10) { Login(data); return; }
             if (session == null) { client.Close(); return; }
-            if ((status & 0x18) != 0) { string old = session.Catalog; session.Reset(); o.EnvResetAck(); if (old != session.Catalog) o.EnvChange(1, session.Catalog, old); }
             var r = new TdsIn(data, modern);
-            switch (type)
+            try
             {
-                case 0x01: r.SkipHeaders(); session.Batch(Encoding.Unicode.GetString(data, r.P, data.Length - r.P)); Send(o.Finish(0xFD)); break;
-                case 0x03: r.SkipHeaders(); Rpc(r); Send(o.Finish(0xFE)); break;
-                case 0x07: session.BulkLoad(r); Send(o.Finish(0xFD)); break;
-                case 0x06: o.Done(0xFD, 0x20, 0, 0); Send(o.Finish(0xFD)); break;
-                default:
-                    o.Message(true, 50000, 16, "The SQL Server stand-in does not handle TDS message type " + type + ".", "", 0);
-                    o.Done(0xFD, 2, 0, 0); Send(o.Finish(0xFD)); break;
+                if ((status & 0x18) != 0) { string old = session.Catalog; session.Reset(); o.EnvResetAck(); if (old != session.Catalog) o.EnvChange(1, session.Catalog, old); }
+                switch (type)
+                {
+                    case 0x01: r.SkipHeaders(); session.Batch(Encoding.Unicode.GetString(data, r.P, data.Length - r.P)); break;
+                    case 0x03: r.SkipHeaders(); Rpc(r); break;
+                    case 0x07: session.BulkLoad(r); break;
+                    case 0x06: o.Done(0xFD, 0x20, 0, 0); break;
+                    default: throw new SqlError(50000, "The SQL Server stand-in does not handle TDS message type " + type + ".");
+                }
             }
+            catch (Exception e)
+            {
+                o.Message(true, e is SqlError ? ((SqlError)e).Number : 50000, 16, e.Message, "", 0);
+                o.Done(type == 0x03 ? (byte)0xFE : (byte)0xFD, 2, 0, 0);
+            }
+            Send(o.Finish(type == 0x03 ? (byte)0xFE : (byte)0xFD));
         }
 
         static byte[] Prelogin()

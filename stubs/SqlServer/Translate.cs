@@ -234,10 +234,10 @@ namespace SqlServerStandIn
             if (d.Contains("date") || d.Contains("time")) return "t_datetime(" + expr + ")";
             if (d.StartsWith("uniqueidentifier")) return "t_guid(" + expr + ")";
             if (d.StartsWith("bit")) return "(CAST(" + expr + " AS INTEGER) <> 0)";
-            if (d.Contains("int")) return "CAST(" + expr + " AS INTEGER)";
+            if (d.Contains("int")) return "t_int(" + expr + ")";
             if (d.Contains("char") || d.Contains("text") || d.StartsWith("sysname") || d.StartsWith("xml")) return "t_str(" + expr + ")";
             if (d.Contains("binary") || d.StartsWith("image")) return "CAST(" + expr + " AS BLOB)";
-            return "CAST(" + expr + " AS REAL)";
+            return "t_real(" + expr + ")";
         }
 
         /// <summary>'+' signs that join strings: a chain of '+' with a string literal, string variable or string function in it.</summary>
