@@ -3,7 +3,7 @@
 
 CREATE TABLE dbo.InventoryImportDate (
     InventoryFileName NVARCHAR(256) NOT NULL,
-    InventoryDate DATETIME NOT NULL
+    InventoryDate DATETIME2 NOT NULL
 );
 GO
 
@@ -105,7 +105,7 @@ CREATE PROCEDURE dbo.ProcessDDMIInventory
     @LastLoggedOnUser NVARCHAR(64),
     @InventoryDate NVARCHAR(256),
     @InventoryFileName NVARCHAR(256),
-    @InventoryFileDate DATETIME,
+    @InventoryFileDate DATETIME2,
     @IPAddresses NVARCHAR(256),
     @MACAddresses NVARCHAR(256)
 AS

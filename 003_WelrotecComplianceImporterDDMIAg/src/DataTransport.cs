@@ -225,7 +225,7 @@ namespace Welrotec.Compliance.Importer.DDMIAgent
 
 		private SqlParameter CreateSqlParameter(string p_ParamName, DateTime p_value)
 		{
-			var parameter = new SqlParameter(p_ParamName, SqlDbType.DateTime);
+			var parameter = new SqlParameter(p_ParamName, SqlDbType.DateTime2);
 			parameter.Value = p_value;
 			return parameter;
 		}

@@ -8,7 +8,7 @@ namespace DDMIAgent.Tests
         public void AMissingDatabaseOptionPrintsTheUsageAndDoesNothing()
         {
             string errors;
-            string output = ProgramRunner.Main(out errors, "-s", "/no/such/folder", "-n", "3");
+            string output = ProgramRunner.Run(out errors, "-s", "/no/such/folder", "-n", "3");
 
             Assert.Equal("", output);
             Assert.StartsWith("Required Parameters:", errors);

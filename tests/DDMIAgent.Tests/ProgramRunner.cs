@@ -17,7 +17,7 @@ namespace DDMIAgent.Tests
             Environment.CurrentDirectory = folder;
         }
 
-        public static string Main(out string errors, params string[] args)
+        public static string Run(out string errors, params string[] args)
         {
             StringWriter output = new StringWriter(), error = new StringWriter();
             TextWriter console = Console.Out, consoleError = Console.Error;
