@@ -143,6 +143,7 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
         {
             try
             {
+                if (args.Any(a => a.Output)) throw new SqlError(50000, "The SQL Server stand-in does not send output parameters back.");
                 var toks = Lexer.Lex(name); int j = 0;
                 int status = CallProc(Name(toks, ref j), args, new Scope());
                 Out.ReturnStatus(status); Out.Done(0xFE, 0, 224, 0);
