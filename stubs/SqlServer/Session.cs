@@ -597,6 +597,7 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
             if (d.StartsWith("bit")) return new Col(name, Col.BitN, 1);
             if (d.StartsWith("real")) return new Col(name, Col.FltN, 4);
             if (d.StartsWith("float") || d.StartsWith("double") || d.StartsWith("decimal") || d.StartsWith("numeric") || d.Contains("money")) return new Col(name, Col.FltN, 8);
+            if (d.StartsWith("datetime2")) return new Col(name, Col.DateTime2N, 8);
             if (d.Contains("date") || d.Contains("time")) return new Col(name, Col.DateTimeN, 8);
             if (d.StartsWith("uniqueidentifier")) return new Col(name, Col.GuidN, 16);
             if (d.Contains("binary") || d.StartsWith("image") || d.StartsWith("blob")) return new Col(name, Col.VarBinary, n < 0 || n > 8000 || d.StartsWith("image") ? -1 : n > 0 ? n : 8000);
@@ -605,7 +606,7 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
 
         static Col Infer(string name, List<object[]> rows, int i)
         {
-            bool any = false, allLong = true, allNum = true, allDate = true, allBlob = true, fits = true;
+            bool any = false, allLong = true, allNum = true, allDate = true, allBlob = true, fits = true, precise = false;
             foreach (object[] row in rows)
             {
                 object v = row[i];
@@ -613,12 +614,12 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
                 any = true;
                 if (v is long) { allDate = allBlob = false; long l = (long)v; fits &= l >= int.MinValue && l <= int.MaxValue; }
                 else if (v is double) { allLong = allDate = allBlob = false; }
-                else if (v is string) { allLong = allNum = allBlob = false; allDate &= DateRx.IsMatch((string)v); }
+                else if (v is string) { allLong = allNum = allBlob = false; allDate &= DateRx.IsMatch((string)v); precise |= Regex.IsMatch((string)v, @"\.\d{4}"); }
                 else allLong = allNum = allDate = false;
             }
             if (!any || allLong) return new Col(name, Col.IntN, fits ? 4 : 8);
             if (allNum) return new Col(name, Col.FltN, 8);
-            if (allDate) return new Col(name, Col.DateTimeN, 8);
+            if (allDate) return new Col(name, precise ? Col.DateTime2N : Col.DateTimeN, 8);
             return allBlob ? new Col(name, Col.VarBinary, 8000) : new Col(name, Col.NVarChar, 8000);
         }
 
@@ -637,7 +638,7 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
                         return l;
                     case Col.BitN: return v is string ? (string)v == "1" || ((string)v).Equals("true", StringComparison.OrdinalIgnoreCase) : Convert.ToDouble(v) != 0;
                     case Col.FltN: return Convert.ToDouble(v, Inv);
-                    case Col.DateTimeN: return D(v);
+                    case Col.DateTimeN: case Col.DateTime2N: return D(v);
                     case Col.GuidN: return v is byte[] && ((byte[])v).Length == 16 ? new Guid((byte[])v) : Guid.Parse(Str(v));
                     case Col.VarBinary: return v as byte[] ?? Encoding.UTF8.GetBytes(Str(v));
                     default: return Str(v);
@@ -660,7 +661,12 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
             return v;
         }
 
-        public static string Fmt(DateTime d) { return d.ToString(d.Ticks % TimeSpan.TicksPerSecond == 0 ? "yyyy-MM-dd HH:mm:ss" : "yyyy-MM-dd HH:mm:ss.fff", Inv); }
+        public static string Fmt(DateTime d)
+        {
+            return d.ToString(d.Ticks % TimeSpan.TicksPerSecond == 0 ? "yyyy-MM-dd HH:mm:ss" : d.Ticks % TimeSpan.TicksPerMillisecond == 0 ? "yyyy-MM-dd HH:mm:ss.fff" : "yyyy-MM-dd HH:mm:ss.fffffff", Inv);
+        }
+
+        static DateTime Now(bool utc) { long t = (utc ? DateTime.UtcNow : DateTime.Now).Ticks; return new DateTime(t - t % TimeSpan.TicksPerMillisecond); }
 
         static string Str(object v)
         {
@@ -728,8 +734,8 @@ CREATE TEMP VIEW [INFORMATION_SCHEMA.COLUMNS] AS SELECT db_name() AS TABLE_CATAL
 
         void Functions()
         {
-            db.CreateFunction("getdate", () => Fmt(DateTime.Now));
-            db.CreateFunction("getutcdate", () => Fmt(DateTime.UtcNow));
+            db.CreateFunction("getdate", () => Fmt(Now(false)));
+            db.CreateFunction("getutcdate", () => Fmt(Now(true)));
             db.CreateFunction("newid", () => Guid.NewGuid().ToString("D").ToUpperInvariant());
             db.CreateFunction("db_name", () => Catalog);
             db.CreateFunction("len", (object x) => Null(x) ? null : (object)(long)Str(x).TrimEnd(' ').Length);

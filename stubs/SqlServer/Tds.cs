@@ -12,7 +12,7 @@ namespace SqlServerStandIn
     {
         public string Name; public byte Type; public int Len; public bool Identity; public bool Nullable = true;
         public Col(string name, byte type, int len) { Name = name; Type = type; Len = len; }
-        public const byte IntN = 0x26, BitN = 0x68, FltN = 0x6D, DateTimeN = 0x6F, GuidN = 0x24, NVarChar = 0xE7, VarBinary = 0xA5;
+        public const byte IntN = 0x26, BitN = 0x68, FltN = 0x6D, DateTimeN = 0x6F, DateTime2N = 0x2A, GuidN = 0x24, NVarChar = 0xE7, VarBinary = 0xA5;
     }
 
     /// <summary>Type of a value read from the client (RPC parameter, bulk column).</summary>
@@ -94,7 +94,7 @@ namespace SqlServerStandIn
                     U16(c.Len < 0 ? 0xFFFF : c.Len);
                     if (c.Type == Col.NVarChar) w.Write(Collation);
                 }
-                else w.Write((byte)c.Len);
+                else w.Write((byte)(c.Type == Col.DateTime2N ? 7 : c.Len));
                 BStr(c.Name);
             }
         }
@@ -129,6 +129,11 @@ namespace SqlServerStandIn
                         DateTime d = (DateTime)v; TimeSpan since = d - new DateTime(1900, 1, 1);
                         w.Write((int)Math.Floor(since.TotalDays));
                         w.Write((uint)Math.Round((d - d.Date).Ticks / (TimeSpan.TicksPerSecond / 300.0)));
+                        break;
+                    case Col.DateTime2N:
+                        DateTime d2 = (DateTime)v; long units = (d2 - d2.Date).Ticks; int days = (int)(d2.Date.Ticks / TimeSpan.TicksPerDay);
+                        for (int k = 0; k < 5; k++) w.Write((byte)(units >> (8 * k)));
+                        for (int k = 0; k < 3; k++) w.Write((byte)(days >> (8 * k)));
                         break;
                 }
             }
@@ -218,7 +223,7 @@ namespace SqlServerStandIn
                 case 0x3D: case 0x3A: case 0x6F:
                     if (n == 4) { int days = U16(); return Base1900.AddDays(days).AddMinutes(U16()); }
                     int d = I32(); uint ticks = (uint)I32();
-                    return Base1900.AddDays(d).AddTicks((long)Math.Round(ticks * (TimeSpan.TicksPerSecond / 300.0)));
+                    return Base1900.AddDays(d).AddTicks((long)Math.Round(ticks / 0.3) * TimeSpan.TicksPerMillisecond);
                 case 0x3C: case 0x7A: case 0x6E:
                     if (n == 4) return I32() / 10000m;
                     long hi = I32(); long lo = (uint)I32(); return (hi << 32 | lo) / 10000m;
