@@ -1,5 +1,10 @@
 -- Staging database for the DDMI agent: the table and procedures DDMIAgent reads and calls.
--- Run once on an empty database (the SQL Server stand-in runs it with --script DDMIStaging.sql).
+-- Run once (the SQL Server stand-in runs it with --script DDMIStaging.sql).
+
+CREATE DATABASE DDMIStaging;
+GO
+USE DDMIStaging;
+GO
 
 CREATE TABLE dbo.InventoryImportDate (
     InventoryFileName NVARCHAR(256) NOT NULL,

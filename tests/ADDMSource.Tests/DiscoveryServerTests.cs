@@ -23,7 +23,7 @@ namespace ADDMSource.Tests
 
         private int Stage(StubProcess addm, out string output, string settingsFile, params string[] args)
         {
-            return ProgramRunner.Main(out output, new[] { "-x", settingsFile, "-m", "stage", "-s", "127.0.0.1:" + addm.Port, "-f", m_folder, "-c", NoDatabase }.Concat(args).ToArray());
+            return ProgramRunner.Run(out output, new[] { "-x", settingsFile, "-m", "stage", "-s", "127.0.0.1:" + addm.Port, "-f", m_folder, "-c", NoDatabase }.Concat(args).ToArray());
         }
 
         [Fact]

@@ -41,7 +41,7 @@ namespace ADDMSource.Tests
                 settings.Save(settingsFile);
 
                 string output;
-                Assert.Equal(0, ProgramRunner.Main(out output, "-x", settingsFile, "-m", "prestaged"));
+                Assert.Equal(0, ProgramRunner.Run(out output, "-x", settingsFile, "-m", "prestaged"));
                 Assert.Contains("Imported 2 rows into table ADDMHost", output);
 
                 using (var connection = new SqlConnection(connectionString))

@@ -20,7 +20,7 @@ namespace ADDMSource.Tests
             get { return Path.Combine(TestCommon.StubProcess.RepositoryRoot, "001_ADDMSource", "BrivirenADDMSettings.xml"); }
         }
 
-        public static int Main(out string output, params string[] args)
+        public static int Run(out string output, params string[] args)
         {
             StringWriter writer = new StringWriter();
             TextWriter console = Console.Out;

@@ -8,7 +8,7 @@ namespace ADDMSource.Tests
         public void HelpPrintsTheUsageAndReturnsMinusOne()
         {
             string output;
-            Assert.Equal(-1, ProgramRunner.Main(out output, "-h"));
+            Assert.Equal(-1, ProgramRunner.Run(out output, "-h"));
             Assert.Contains("-m method", output);
             Assert.Contains("-x settings-file", output);
         }

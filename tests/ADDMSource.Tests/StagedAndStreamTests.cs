@@ -26,7 +26,7 @@ namespace ADDMSource.Tests
         private int Run(string method, string nodesFile, out string output)
         {
             using (var addm = new StubProcess("ADDMServer", "0", nodesFile))
-                return ProgramRunner.Main(out output, "-x", ProgramRunner.ShippedSettingsFile, "-m", method, "-s", "127.0.0.1:" + addm.Port, "-f", Path.Combine(m_folder, "staging"), "-c", m_connectionString);
+                return ProgramRunner.Run(out output, "-x", ProgramRunner.ShippedSettingsFile, "-m", method, "-s", "127.0.0.1:" + addm.Port, "-f", Path.Combine(m_folder, "staging"), "-c", m_connectionString);
         }
 
         private List<object[]> Rows(string query)

@@ -20,7 +20,7 @@ namespace DDMIAgent.Tests
             Directory.CreateDirectory(Folder);
             string script = Path.Combine(StubProcess.RepositoryRoot, "003_WelrotecComplianceImporterDDMIAg", "DDMIStaging.sql");
             m_server = new StubProcess("SqlServer", "0", Path.Combine(Folder, "data"), "--script", script);
-            ConnectionString = "Data Source=127.0.0.1," + m_server.Port + ";User ID=sa;Password=sa";
+            ConnectionString = "Data Source=127.0.0.1," + m_server.Port + ";Initial Catalog=DDMIStaging;User ID=sa;Password=sa";
         }
 
         public string Folder { get; private set; }
