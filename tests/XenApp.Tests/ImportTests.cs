@@ -145,7 +145,7 @@ namespace XenApp.Tests
             Assert.Equal(PowerState.On, machines.Single(m => m.Uid == 201).PowerState);
             Assert.Equal(PowerState.Off, machines.Single(m => m.Uid == 202).PowerState);
             // The evidence pass then reads the application from the machine turned on.
-            Assert.Contains(@"Attempting to resolve file properties from '\\10.0.0.12\C$\Windows\System32\calc.exe'", output);
+            Assert.Contains(@"Attempting to resolve file properties from '\\127.0.0.12\C$\Windows\System32\calc.exe'", output);
         }
 
         [Fact]
@@ -156,7 +156,7 @@ namespace XenApp.Tests
 
             Assert.Contains(@"CORP\XA02 doesn't support power on command.", output);
             Assert.Contains(@"CORP\XA03 doesn't support power on command.", output);
-            Assert.DoesNotContain(@"\\10.0.0.12\", output);
+            Assert.DoesNotContain(@"\\127.0.0.12\", output);
             Assert.All(SiteModel.Get("localhost").Machines.Where(m => m.DesktopGroupUid == 2), m => Assert.Equal(PowerState.Off, m.PowerState));
             Assert.NotNull(Application("Calculator"));
         }
