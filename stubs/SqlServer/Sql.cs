@@ -1,4 +1,4 @@
-// Stands in for SQL Server: reads T-SQL text into tokens and statements (batches, BEGIN/END, IF/ELSE, WHILE).
+// Stands in for SQL Server: reads T-SQL text into tokens and statements (batches, BEGIN/END, IF/ELSE).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -13,7 +13,6 @@ namespace SqlServerStandIn
         public bool Is(string word) { return Kind == K.Word && string.Equals(Text, word, StringComparison.OrdinalIgnoreCase); }
         public bool Sym(string s) { return Kind == K.Sym && Text == s; }
         public bool IsName { get { return Kind == K.Word || Kind == K.Quoted; } }
-        public override string ToString() { return Text; }
     }
 
     static class Lexer
@@ -30,17 +29,6 @@ namespace SqlServerStandIn
                 if (c == '\n') { line++; i++; continue; }
                 if (char.IsWhiteSpace(c)) { i++; continue; }
                 if (c == '-' && At(s, i + 1) == '-') { while (i < s.Length && s[i] != '\n') i++; continue; }
-                if (c == '/' && At(s, i + 1) == '*')
-                {
-                    int depth = 0;
-                    do
-                    {
-                        if (s[i] == '/' && At(s, i + 1) == '*') { depth++; i += 2; }
-                        else if (s[i] == '*' && At(s, i + 1) == '/') { depth--; i += 2; }
-                        else { if (s[i] == '\n') line++; i++; }
-                    } while (depth > 0 && i < s.Length);
-                    continue;
-                }
                 var t = new Tok { Line = line, Pos = i };
                 if (c == '\'' || ((c == 'N' || c == 'n') && At(s, i + 1) == '\''))
                 {
@@ -48,18 +36,11 @@ namespace SqlServerStandIn
                     t.Kind = K.Str; t.Text = Quoted(s, ref i, '\'', ref line);
                 }
                 else if (c == '[') { t.Kind = K.Quoted; t.Text = Quoted(s, ref i, ']', ref line); }
-                else if (c == '"') { t.Kind = K.Quoted; t.Text = Quoted(s, ref i, '"', ref line); }
                 else if (c == '@') { int j = i + 1; while (j < s.Length && WordChar(s[j])) j++; t.Kind = K.Var; t.Text = s.Substring(i, j - i); i = j; }
                 else if (char.IsDigit(c) || (c == '.' && char.IsDigit(At(s, i + 1))))
                 {
                     int j = i;
-                    if (c == '0' && (At(s, i + 1) == 'x' || At(s, i + 1) == 'X')) { j += 2; while (j < s.Length && Uri.IsHexDigit(s[j])) j++; }
-                    else
-                    {
-                        while (j < s.Length && (char.IsDigit(s[j]) || s[j] == '.')) j++;
-                        if ((At(s, j) == 'e' || At(s, j) == 'E') && (char.IsDigit(At(s, j + 1)) || ((At(s, j + 1) == '-' || At(s, j + 1) == '+') && char.IsDigit(At(s, j + 2)))))
-                        { j += 2; while (j < s.Length && char.IsDigit(s[j])) j++; }
-                    }
+                    while (j < s.Length && (char.IsDigit(s[j]) || s[j] == '.')) j++;
                     t.Kind = K.Num; t.Text = s.Substring(i, j - i); i = j;
                 }
                 else if (char.IsLetter(c) || c == '_' || c == '#')
@@ -71,7 +52,7 @@ namespace SqlServerStandIn
                 {
                     string two = s.Substring(i, Math.Min(2, s.Length - i));
                     t.Kind = K.Sym;
-                    t.Text = Array.IndexOf(new[] { "<=", ">=", "<>", "!=", "!<", "!>", "+=", "-=", "*=", "/=", "||" }, two) >= 0 ? two : c.ToString();
+                    t.Text = Array.IndexOf(new[] { "<=", ">=", "<>", "!=" }, two) >= 0 ? two : c.ToString();
                     i += t.Text.Length;
                 }
                 t.End = i; r.Add(t);
@@ -93,7 +74,7 @@ namespace SqlServerStandIn
         }
     }
 
-    /// <summary>A statement: a leaf (its tokens), a BEGIN/END block, IF (T = condition, A = then, B = else) or WHILE.</summary>
+    /// <summary>A statement: a leaf (its tokens), a BEGIN/END block or IF (T = condition, A = then, B = else).</summary>
     sealed class Stmt
     {
         public string Kind; public List<Tok> T; public List<Stmt> Body; public Stmt A, B; public int Line; public string Src;
@@ -105,8 +86,8 @@ namespace SqlServerStandIn
 
         static readonly HashSet<string> Starters = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
-            "SELECT", "INSERT", "UPDATE", "DELETE", "IF", "ELSE", "BEGIN", "END", "DECLARE", "SET", "EXEC", "EXECUTE", "CREATE", "DROP",
-            "ALTER", "TRUNCATE", "PRINT", "USE", "RETURN", "WHILE", "COMMIT", "ROLLBACK", "RAISERROR", "BREAK", "CONTINUE", "GOTO", "MERGE", "THROW",
+            "SELECT", "INSERT", "UPDATE", "DELETE", "IF", "ELSE", "BEGIN", "END", "SET", "EXEC", "EXECUTE", "CREATE", "DROP",
+            "TRUNCATE", "PRINT", "USE",
         };
 
         Parser(List<Tok> tokens, string source) { t = tokens; src = source; }
@@ -142,21 +123,13 @@ namespace SqlServerStandIn
             Tok k = At(i);
             if (k == null) throw Syntax(null);
             var s = new Stmt { Line = k.Line };
-            Tok next = At(i + 1);
-            if (k.Is("BEGIN") && !Is(next, "TRAN") && !Is(next, "TRANSACTION"))
+            if (k.Is("BEGIN")) { i++; s.Kind = "block"; s.Body = List(true); return s; }
+            if (k.Is("IF"))
             {
-                if (Is(next, "TRY") || Is(next, "CATCH")) throw new SqlError(50000, "The SQL Server stand-in does not run BEGIN TRY/CATCH.") { Line = k.Line };
-                i++; s.Kind = "block"; s.Body = List(true); return s;
-            }
-            if (k.Is("IF") || k.Is("WHILE"))
-            {
-                i++; s.Kind = k.Text.ToUpperInvariant(); s.T = Until(); s.A = One();
-                if (s.Kind == "IF")
-                {
-                    int save = i;
-                    while (i < t.Count && t[i].Sym(";")) i++;
-                    if (Is(At(i), "ELSE")) { i++; s.B = One(); } else i = save;
-                }
+                i++; s.Kind = "IF"; s.T = Until(); s.A = One();
+                int save = i;
+                while (i < t.Count && t[i].Sym(";")) i++;
+                if (Is(At(i), "ELSE")) { i++; s.B = One(); } else i = save;
                 return s;
             }
             if (k.Is("ELSE") || k.Is("END")) throw Syntax(k);
@@ -165,18 +138,16 @@ namespace SqlServerStandIn
             return s;
         }
 
-        /// <summary>An IF/WHILE condition: tokens up to the first statement keyword outside parentheses.</summary>
+        /// <summary>An IF condition: tokens up to the first statement keyword outside parentheses.</summary>
         List<Tok> Until()
         {
-            int a = i, depth = 0, cases = 0;
+            int a = i, depth = 0;
             for (; i < t.Count; i++)
             {
                 Tok k = t[i];
                 if (k.Sym("(")) depth++;
                 else if (k.Sym(")")) depth--;
-                else if (depth == 0 && k.Is("CASE")) cases++;
-                else if (depth == 0 && cases > 0 && k.Is("END")) cases--;
-                else if (depth == 0 && cases == 0 && k.Kind == K.Word && Starters.Contains(k.Text)) break;
+                else if (depth == 0 && k.Kind == K.Word && Starters.Contains(k.Text)) break;
             }
             if (i == a) throw Syntax(At(i));
             return t.GetRange(a, i - a);
@@ -186,8 +157,8 @@ namespace SqlServerStandIn
         void Leaf()
         {
             Tok first = t[i]; string kind = first.Text.ToUpperInvariant();
-            if ((kind == "CREATE" || kind == "ALTER") && IsModule(i + 1)) { i = t.Count; return; }
-            bool sawSet = false, sawBody = false; int depth = 0, cases = 0;
+            if (kind == "CREATE" && IsModule(i + 1)) { i = t.Count; return; }
+            bool sawSet = false, sawBody = false; int depth = 0;
             for (i++; i < t.Count; i++)
             {
                 Tok k = t[i];
@@ -196,29 +167,20 @@ namespace SqlServerStandIn
                 if (depth > 0) continue;
                 if (k.Sym(";")) return;
                 if (k.Kind != K.Word) continue;
-                if (k.Is("CASE")) { cases++; continue; }
-                if (cases > 0 && k.Is("END")) { cases--; continue; }
-                if (cases > 0 && k.Is("ELSE")) continue;
                 if (kind == "INSERT" && k.Is("VALUES")) sawBody = true;
                 if (!Starters.Contains(k.Text)) continue;
                 Tok prev = t[i - 1];
                 if (k.Is("SELECT") && (prev.Is("UNION") || prev.Is("ALL") || prev.Is("EXCEPT") || prev.Is("INTERSECT"))) continue;
-                if (kind == "INSERT" && !sawBody && (k.Is("SELECT") || k.Is("EXEC") || k.Is("EXECUTE"))) { sawBody = true; continue; }
-                if (kind == "WITH" && !sawBody && (k.Is("SELECT") || k.Is("INSERT") || k.Is("UPDATE") || k.Is("DELETE")))
-                {
-                    sawBody = true; kind = k.Text.ToUpperInvariant(); if (kind == "INSERT") sawBody = false; continue;
-                }
+                if (kind == "INSERT" && !sawBody && k.Is("SELECT")) { sawBody = true; continue; }
                 if (kind == "UPDATE" && !sawSet && k.Is("SET")) { sawSet = true; continue; }
-                if ((kind == "BEGIN" || kind == "COMMIT" || kind == "ROLLBACK") && k.Is("TRAN")) continue;
                 return;
             }
         }
 
         bool IsModule(int j)
         {
-            if (Is(At(j), "OR")) j += 2;
             Tok k = At(j);
-            return Is(k, "PROC") || Is(k, "PROCEDURE") || Is(k, "VIEW") || Is(k, "FUNCTION") || Is(k, "TRIGGER");
+            return Is(k, "PROCEDURE") || Is(k, "VIEW");
         }
     }
 }

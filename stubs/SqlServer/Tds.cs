@@ -7,23 +7,22 @@ using System.Text;
 
 namespace SqlServerStandIn
 {
-    /// <summary>A result column as sent in COLMETADATA: TDS type, its length (-1: PLP, for max) and flags.</summary>
+    /// <summary>A result column as sent in COLMETADATA: TDS type and its length (-1: PLP, for max).</summary>
     sealed class Col
     {
-        public string Name; public byte Type; public int Len; public bool Identity; public bool Nullable = true;
+        public string Name; public byte Type; public int Len;
         public Col(string name, byte type, int len) { Name = name; Type = type; Len = len; }
         public const byte IntN = 0x26, BitN = 0x68, FltN = 0x6D, DateTimeN = 0x6F, DateTime2N = 0x2A, GuidN = 0x24, NVarChar = 0xE7, VarBinary = 0xA5;
     }
 
     /// <summary>Type of a value read from the client (RPC parameter, bulk column).</summary>
-    struct TypeInfo { public byte Type; public int Len; public byte Prec, Scale; }
+    struct TypeInfo { public byte Type; public int Len; public byte Scale; }
 
     /// <summary>Builds one response message out of tokens.</summary>
     sealed class TdsOut
     {
         public readonly MemoryStream Ms = new MemoryStream();
         readonly BinaryWriter w;
-        public bool Modern = true;              // TDS 7.2 or later: 8-byte row counts, 4-byte user types, PLP
         long lastDone = -1, lastDoneEnd = -1;
         static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };  // SQL_Latin1_General_CP1_CI_AS
 
@@ -37,8 +36,7 @@ namespace SqlServerStandIn
         public void Done(byte token, int status, int curCmd, long count)
         {
             if (token != 0xFF) lastDone = Ms.Position;
-            w.Write(token); U16(status | 1); U16(curCmd);
-            if (Modern) w.Write(count); else w.Write((int)count);
+            w.Write(token); U16(status | 1); U16(curCmd); w.Write(count);
             if (token != 0xFF) lastDoneEnd = Ms.Position;
         }
 
@@ -57,9 +55,8 @@ namespace SqlServerStandIn
         {
             string server = "localhost";
             w.Write((byte)(error ? 0xAA : 0xAB));
-            U16(4 + 1 + 1 + 2 + msg.Length * 2 + 1 + server.Length * 2 + 1 + proc.Length * 2 + (Modern ? 4 : 2));
-            w.Write(number); w.Write((byte)1); w.Write((byte)cls); UsStr(msg); BStr(server); BStr(proc);
-            if (Modern) w.Write(line); else U16(line);
+            U16(4 + 1 + 1 + 2 + msg.Length * 2 + 1 + server.Length * 2 + 1 + proc.Length * 2 + 4);
+            w.Write(number); w.Write((byte)1); w.Write((byte)cls); UsStr(msg); BStr(server); BStr(proc); w.Write(line);
         }
 
         public void EnvChange(byte type, string newValue, string oldValue)
@@ -86,8 +83,8 @@ namespace SqlServerStandIn
             w.Write((byte)0x81); U16(cols.Count);
             foreach (Col c in cols)
             {
-                if (Modern) w.Write(0); else U16(0);
-                U16((c.Nullable ? 1 : 0) | (c.Identity ? 0x10 : 0x08));
+                w.Write(0);
+                U16(0x09);                              // nullable, read/write
                 w.Write(c.Type);
                 if (c.Type == Col.NVarChar || c.Type == Col.VarBinary)
                 {
@@ -99,7 +96,7 @@ namespace SqlServerStandIn
             }
         }
 
-        /// <summary>ROW token; the values are already of the column's .NET type (long, bool, double, DateTime, Guid, string, byte[]).</summary>
+        /// <summary>ROW token; the values are already of the column's .NET type (long, bool, double, DateTime, Guid, string).</summary>
         public void Row(List<Col> cols, object[] values)
         {
             w.Write((byte)0xD1);
@@ -120,7 +117,7 @@ namespace SqlServerStandIn
                 {
                     case Col.IntN:
                         long l = (long)v;
-                        if (c.Len == 1) w.Write((byte)l); else if (c.Len == 2) w.Write((short)l); else if (c.Len == 4) w.Write((int)l); else w.Write(l);
+                        if (c.Len == 2) w.Write((short)l); else if (c.Len == 4) w.Write((int)l); else w.Write(l);
                         break;
                     case Col.BitN: w.Write((byte)((bool)v ? 1 : 0)); break;
                     case Col.FltN: if (c.Len == 4) w.Write((float)(double)v); else w.Write((double)v); break;
@@ -143,8 +140,8 @@ namespace SqlServerStandIn
     /// <summary>Reads a client message: integers, strings, TYPE_INFO and values.</summary>
     sealed class TdsIn
     {
-        public readonly byte[] B; public int P; public bool Modern;
-        public TdsIn(byte[] b, bool modern) { B = b; Modern = modern; }
+        public readonly byte[] B; public int P;
+        public TdsIn(byte[] b) { B = b; }
 
         public bool More { get { return P < B.Length; } }
         public byte U8() { return B[P++]; }
@@ -155,27 +152,17 @@ namespace SqlServerStandIn
         public string Chars(int n) { string s = Encoding.Unicode.GetString(B, P, n * 2); P += n * 2; return s; }
         public string BStr() { return Chars(U8()); }
 
-        /// <summary>Skips ALL_HEADERS (TDS 7.2 and later) at the start of SQLBatch and RPC messages.</summary>
-        public void SkipHeaders() { if (Modern && B.Length >= 4) P += BitConverter.ToInt32(B, 0); }
+        /// <summary>Skips ALL_HEADERS at the start of SQLBatch and RPC messages.</summary>
+        public void SkipHeaders() { if (B.Length >= 4) P += BitConverter.ToInt32(B, 0); }
 
         public TypeInfo ReadTypeInfo()
         {
             var t = new TypeInfo { Type = U8() };
             switch (t.Type)
             {
-                case 0x1F: break;                                               // NULL
-                case 0x30: case 0x32: t.Len = 1; break;                         // INT1, BIT
-                case 0x34: t.Len = 2; break;                                    // INT2
-                case 0x38: case 0x3B: case 0x3A: case 0x7A: t.Len = 4; break;   // INT4, FLT4, DATETIM4, MONEY4
-                case 0x7F: case 0x3E: case 0x3D: case 0x3C: t.Len = 8; break;   // INT8, FLT8, DATETIME, MONEY
-                case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x24: case 0x6E: t.Len = U8(); break;
-                case 0x6A: case 0x6C: t.Len = U8(); t.Prec = U8(); t.Scale = U8(); break;  // DECIMALN, NUMERICN
-                case 0x28: break;                                               // DATEN
-                case 0x29: case 0x2A: case 0x2B: t.Scale = U8(); break;         // TIMEN, DATETIME2N, DATETIMEOFFSETN
-                case 0xA7: case 0xAF: case 0xE7: case 0xEF: t.Len = U16(); P += 5; break;   // (N)(VAR)CHAR + collation
-                case 0xA5: case 0xAD: t.Len = U16(); break;                     // (VAR)BINARY
-                case 0x23: case 0x63: t.Len = I32(); P += 5; break;             // TEXT, NTEXT
-                case 0x22: t.Len = I32(); break;                                // IMAGE
+                case 0x26: case 0x68: case 0x6D: case 0x6F: case 0x24: t.Len = U8(); break;
+                case 0x2A: t.Scale = U8(); break;                               // DATETIME2N
+                case 0xA7: case 0xE7: t.Len = U16(); P += 5; break;             // (N)VARCHAR + collation
                 default: throw new SqlError(8009, "The stand-in does not read TDS data type 0x" + t.Type.ToString("X2") + ".");
             }
             return t;
@@ -191,55 +178,38 @@ namespace SqlServerStandIn
 
         static readonly DateTime Base1900 = new DateTime(1900, 1, 1);
 
-        /// <summary>A value of the given type: long, bool, double, decimal, DateTime, Guid, string, byte[] or null.</summary>
+        /// <summary>A value of the given type: long, bool, double, DateTime, Guid, string or null.</summary>
         public object ReadValue(TypeInfo t)
         {
             int n;
             switch (t.Type)
             {
-                case 0xA7: case 0xAF: case 0xE7: case 0xEF: case 0xA5: case 0xAD: case 0x23: case 0x63: case 0x22:
+                case 0xA7: case 0xE7:
                     byte[] b;
                     if (t.Len == 0xFFFF) b = Plp();
-                    else if (t.Type == 0x23 || t.Type == 0x63 || t.Type == 0x22) { n = I32(); b = n == -1 ? null : Bytes(n); }
                     else { n = U16(); b = n == 0xFFFF ? null : Bytes(n); }
                     if (b == null) return null;
-                    if (t.Type == 0xE7 || t.Type == 0xEF || t.Type == 0x63) return Encoding.Unicode.GetString(b);
-                    if (t.Type == 0xA5 || t.Type == 0xAD || t.Type == 0x22) return b;
+                    if (t.Type == 0xE7) return Encoding.Unicode.GetString(b);
                     return Encoding.Latin1.GetString(b);
-                case 0x1F: return null;
             }
-            bool fixedLen = t.Type == 0x30 || t.Type == 0x32 || t.Type == 0x34 || t.Type == 0x38 || t.Type == 0x3B || t.Type == 0x3A
-                || t.Type == 0x7A || t.Type == 0x7F || t.Type == 0x3E || t.Type == 0x3D || t.Type == 0x3C;
-            n = fixedLen ? t.Len : U8();
+            n = U8();
             if (n == 0) return null;
             switch (t.Type)
             {
-                case 0x30: case 0x34: case 0x38: case 0x7F: case 0x26:
+                case 0x26:
                     return n == 1 ? U8() : n == 2 ? (short)U16() : n == 4 ? (long)I32() : I64();
-                case 0x32: case 0x68: return U8() != 0;
-                case 0x3B: case 0x3E: case 0x6D:
+                case 0x68: return U8() != 0;
+                case 0x6D:
                     if (n == 4) { float f = BitConverter.ToSingle(B, P); P += 4; return (double)f; }
                     double dbl = BitConverter.ToDouble(B, P); P += 8; return dbl;
-                case 0x3D: case 0x3A: case 0x6F:
-                    if (n == 4) { int days = U16(); return Base1900.AddDays(days).AddMinutes(U16()); }
+                case 0x6F:
                     int d = I32(); uint ticks = (uint)I32();
                     return Base1900.AddDays(d).AddTicks((long)Math.Round(ticks / 0.3) * TimeSpan.TicksPerMillisecond);
-                case 0x3C: case 0x7A: case 0x6E:
-                    if (n == 4) return I32() / 10000m;
-                    long hi = I32(); long lo = (uint)I32(); return (hi << 32 | lo) / 10000m;
                 case 0x24: return new Guid(Bytes(16));
-                case 0x6A: case 0x6C:
-                    bool positive = U8() == 1; byte[] m = Bytes(n - 1); Array.Resize(ref m, 16);
-                    return new decimal(BitConverter.ToInt32(m, 0), BitConverter.ToInt32(m, 4), BitConverter.ToInt32(m, 8), !positive, t.Scale);
-                case 0x28: return DateTime.MinValue.AddDays(U24());
-                case 0x29: case 0x2A: case 0x2B:
-                    int timeLen = n - (t.Type == 0x29 ? 0 : 3) - (t.Type == 0x2B ? 2 : 0);
-                    long units = 0; for (int i = 0; i < timeLen; i++) units |= (long)U8() << (8 * i);
+                case 0x2A:
+                    long units = 0; for (int i = 0; i < n - 3; i++) units |= (long)U8() << (8 * i);
                     long tk = units * (long)Math.Pow(10, 7 - t.Scale);
-                    if (t.Type == 0x29) return new DateTime(tk);
-                    DateTime dt = DateTime.MinValue.AddDays(U24()).AddTicks(tk);
-                    if (t.Type == 0x2B) dt = dt.AddMinutes((short)U16());   // stored as UTC: shift to its offset
-                    return dt;
+                    return DateTime.MinValue.AddDays(U24()).AddTicks(tk);
             }
             throw new SqlError(8009, "The stand-in does not read TDS data type 0x" + t.Type.ToString("X2") + ".");
         }
@@ -251,7 +221,7 @@ namespace SqlServerStandIn
     sealed class Connection
     {
         readonly TcpClient client; readonly NetworkStream ns; readonly Catalogs cats;
-        Session session; int packetSize = 4096; bool modern = true;
+        Session session; int packetSize = 4096;
         readonly TdsOut o = new TdsOut();
 
         public Connection(TcpClient client, Catalogs cats) { this.client = client; ns = client.GetStream(); this.cats = cats; }
@@ -310,7 +280,7 @@ namespace SqlServerStandIn
             if (type == 0x12) { Send(Prelogin()); return; }
             if (type == 0x10) { Login(data); return; }
             if (session == null) { client.Close(); return; }
-            var r = new TdsIn(data, modern);
+            var r = new TdsIn(data);
             try
             {
                 if ((status & 0x18) != 0) { string old = session.Catalog; session.Reset(); o.EnvResetAck(); if (old != session.Catalog) o.EnvChange(1, session.Catalog, old); }
@@ -353,7 +323,6 @@ namespace SqlServerStandIn
         void Login(byte[] d)
         {
             uint version = BitConverter.ToUInt32(d, 4);
-            modern = (version >> 24) >= 0x72; o.Modern = modern;
             int requested = BitConverter.ToInt32(d, 8);
             string Str(int at) { int ib = BitConverter.ToUInt16(d, at), cch = BitConverter.ToUInt16(d, at + 2); return Encoding.Unicode.GetString(d, ib, cch * 2); }
             string user = Str(40), database = Str(68);
