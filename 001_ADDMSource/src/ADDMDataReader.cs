@@ -25,13 +25,15 @@ namespace ADDMSource
             if (string.IsNullOrWhiteSpace(filename)) throw new ArgumentException("Filename required", "filename");
 
             _stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
-            Initialize(new BufferedStream(_stream), columnDefs);
+            try { Initialize(new BufferedStream(_stream), columnDefs); }
+            catch { Close(); _stream.Dispose(); throw; }
         }
 
         public ADDMDataReader(string protocol, string server, string username, string password, int timeout, string query, bool httpsCheckServerCertificate, Dictionary<string, ADDMColumnDefinition> columnDefs = null)
         {
             _stream = HTTPStream(protocol, server, username, password, timeout, query, httpsCheckServerCertificate);
-            Initialize(new BufferedStream(_stream), columnDefs);
+            try { Initialize(new BufferedStream(_stream), columnDefs); }
+            catch { Close(); _stream.Dispose(); throw; }
         }
 
         public static string ADDMServerVersion(string protocol, string server, string username, string password, int timeout, bool httpsCheckServerCertificate)
@@ -60,15 +62,15 @@ namespace ADDMSource
         {
             Stream stream = null;
             var url = protocol + "://" + server + "/ui/api/XmlApi?query=" + Uri.EscapeDataString(query) + "&username=" + Uri.EscapeDataString(username) + "&password=" + Uri.EscapeDataString(password);
-            if (!httpsCheckServerCertificate)
-            {
-                // ignore ssl check  
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = delegate { return true; };
-            }
 
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 
             var request = HttpWebRequestFactoryWrapper.Create(url);
+            if (!httpsCheckServerCertificate)
+            {
+                // ignore ssl check for this request only
+                request.ServerCertificateValidationCallback = delegate { return true; };
+            }
             request.Method = "GET";
             request.Accept = "text/xml";
             request.KeepAlive = false;
@@ -191,12 +193,12 @@ namespace ADDMSource
         public override int GetValues(object[] p_Values)
         {
             if (p_Values.Length > _indexedColumns.Length)
-                throw new ArgumentException("values", "The size of given array must equal the number of columns in the data reader");
+                throw new ArgumentException("The size of given array must equal the number of columns in the data reader", "values");
 
             for (int i = 0; i < p_Values.Length; i++)
                 p_Values[i] = _indexedColumns[i].Deserialize(_currentRow[i]);
 
-            return _indexedColumns.Length;
+            return p_Values.Length;
         }
 
         public override bool IsDBNull(int ordinal)
@@ -408,8 +410,7 @@ namespace ADDMSource
                 var dateFormat = "ddd MMM d HH:mm:ss yyyy";
                 if (s.Length > 8 && s[8] == ' ')
                     s = s.Remove(8, 1);
-                DateTime dt;
-                DateTime.TryParseExact(s, dateFormat, null, System.Globalization.DateTimeStyles.None, out dt);
+                DateTime dt = DateTime.ParseExact(s, dateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
                 return (object)dt;
             }
 
@@ -458,7 +459,7 @@ namespace ADDMSource
             {
                 _values = new string[columnCount];
                 int i = 0;
-                foreach (var child in element.Descendants())
+                foreach (var child in element.Elements())
                 {
                     if (i < columnCount && false == child.Name.LocalName.Equals("void") && false == child.Name.LocalName.Equals("null"))
                         _values[i] = child.Value;

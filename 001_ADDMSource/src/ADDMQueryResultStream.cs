@@ -12,6 +12,7 @@ namespace ADDMSource
         public ADDMQueryResultStream(Stream stream)
         {
             stream.CopyTo(_stream);
+            _stream.Position = 0;
             _firstRead = true;
             _bytesRead = 0;
             _stopwatch = Stopwatch.StartNew();

@@ -18,6 +18,7 @@ namespace ADDMSource
         string Accept { get; set; }
         bool KeepAlive { get; set; }
         int Timeout { get; set; }
+        System.Net.Security.RemoteCertificateValidationCallback ServerCertificateValidationCallback { get; set; }
         IHttpWebResponse GetResponse();
     }
 
@@ -70,6 +71,12 @@ namespace ADDMSource
         {
             get { return _webRequest.Timeout; }
             set { _webRequest.Timeout = value; }
+        }
+
+        public System.Net.Security.RemoteCertificateValidationCallback ServerCertificateValidationCallback
+        {
+            get { return _webRequest.ServerCertificateValidationCallback; }
+            set { _webRequest.ServerCertificateValidationCallback = value; }
         }
 
         public IHttpWebResponse GetResponse()

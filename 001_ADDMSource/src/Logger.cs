@@ -59,7 +59,7 @@ namespace ADDMSource
                 logstream.BaseStream.Seek(0, SeekOrigin.End);
 
                 //Log Message Format: Date & Time Separator Severity Separator Message - Lang agnostic
-                message.Append(DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff"));
+                message.Append(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                 message.Append(" : ");
                 string messageTitle = Properties.Resources.ResourceManager.GetString("LoggerMessageType_" + p_Severity);
                 if (string.IsNullOrEmpty(messageTitle))

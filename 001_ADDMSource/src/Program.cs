@@ -445,8 +445,8 @@ namespace ADDMSource
 							}
 						}
 
-						// Import the staged data into the database
-						if (status == 0 && settings.staging.doDatabase)
+						// Import the staged data into the database, once its download (if any) succeeded
+						if (status == 0 && settings.staging.doDatabase && (mappingComplete || !settings.staging.doADDMDownload))
 						{
 							try
 							{
@@ -588,6 +588,7 @@ namespace ADDMSource
 				timeout = 180;
 				httpsCheckServerCertificate = true;
 				protocol = "http";
+				maximumAttemptsPerMapping = 1;
 			}
 		}
 

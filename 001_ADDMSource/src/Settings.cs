@@ -70,8 +70,9 @@ namespace ADDMSource
             }
             
             // The address must be a bare host. -s removes the scheme and the outer slashes, but
-            // "host/path" still contains '/' and is rejected here.
-            if (set.server.address.Contains('/'))
+            // "host/path" still contains '/' and is rejected here. Without a server section the
+            // address stays null (prestaged) and there is nothing to check.
+            if (set.server.address != null && set.server.address.Contains('/'))
             {
                 Logger.LogMessage(MessageType.Error, Resources.LogMsgSettingsBadAddress, set.server.address);
                 return null;
@@ -186,9 +187,10 @@ namespace ADDMSource
                 }
                 else if ((arg == "-c") && i + 1 < args.Count())
                 {
-                    // The whole password value up to the next ';' is masked. For example,
-                    // "Server=a;Password = x;" becomes "Server=a;Password=*******;".
-                    cmd.Append(args[i] + " \"" + Regex.Replace(args[i + 1], "Password[ ]*=[ ]*([^;]*)", "Password=*******") + "\"");
+                    // The whole password value up to the next ';' is masked, whatever the case of
+                    // the keyword or its short form Pwd. For example, "Server=a;Password = x;"
+                    // becomes "Server=a;Password=*******;".
+                    cmd.Append(args[i] + " \"" + Regex.Replace(args[i + 1], "(Password|Pwd)[ ]*=[ ]*([^;]*)", "$1=*******", RegexOptions.IgnoreCase) + "\"");
                     i++;
                 }
                 else

@@ -40,6 +40,22 @@ namespace ADDMSource.Tests
         }
 
         [Fact]
+        public void TurningOffTheCertificateCheckLeavesOtherRequestsChecked()
+        {
+            XDocument settings = XDocument.Load(ProgramRunner.ShippedSettingsFile);
+            settings.Root.Element("server").SetAttributeValue("https-check-server-certificate", "false");
+            string settingsFile = Path.Combine(m_folder, "settings.xml");
+            settings.Save(settingsFile);
+
+            using (var addm = new StubProcess("ADDMServer", "0", NodesFile))
+            {
+                string output;
+                Assert.Equal(0, Stage(addm, out output, settingsFile));
+                Assert.Null(System.Net.ServicePointManager.ServerCertificateValidationCallback);
+            }
+        }
+
+        [Fact]
         public void AWrongPasswordEndsTheRunWithThePasswordMessage()
         {
             using (var addm = new StubProcess("ADDMServer", "0", NodesFile))

@@ -21,6 +21,25 @@ namespace ADDMSource.Tests
             new XDocument(new XElement("results", result)).Save(Path.Combine(m_folder, "staging", file));
         }
 
+        /// <summary>Runs 001 on a settings file without a server section, the prestaged case, against a fresh SQL Server stand-in.</summary>
+        private int Prestaged(StubProcess sql, out string output, out string connectionString)
+        {
+            connectionString = "Data Source=127.0.0.1," + sql.Port + ";Initial Catalog=ADDMStaging;User ID=sa;Password=staging;Encrypt=False";
+            XDocument settings = XDocument.Load(ProgramRunner.ShippedSettingsFile);
+            settings.Root.Element("server").Remove();
+            settings.Root.Element("database").SetAttributeValue("connection-string", connectionString);
+            settings.Root.Element("staging").SetAttributeValue("path", Path.Combine(m_folder, "staging"));
+            string settingsFile = Path.Combine(m_folder, "settings.xml");
+            settings.Save(settingsFile);
+            return ProgramRunner.Run(out output, "-x", settingsFile);
+        }
+
+        private StubProcess SqlServer()
+        {
+            string script = Path.Combine(StubProcess.RepositoryRoot, "001_ADDMSource", "BrivirenADDMStaging.sql");
+            return new StubProcess("SqlServer", "0", Path.Combine(m_folder, "data"), "--script", script);
+        }
+
         [Fact]
         public void PrestagedLoadsTheStagedFilesAndRecordsRowCountsAndState()
         {
@@ -30,18 +49,10 @@ namespace ADDMSource.Tests
                 new[] { "h2", "beta", null, "4096", "Tue Mar 5 08:00:00 2024" });
             Stage("SoftwareInstance.xml", new[] { "host_key", "type", "version", "product_version" }, new[] { "h1", "Apache HTTPD", "2.4", "2.4.58" });
 
-            string script = Path.Combine(StubProcess.RepositoryRoot, "001_ADDMSource", "BrivirenADDMStaging.sql");
-            using (var sql = new StubProcess("SqlServer", "0", Path.Combine(m_folder, "data"), "--script", script))
+            using (var sql = SqlServer())
             {
-                string connectionString = "Data Source=127.0.0.1," + sql.Port + ";Initial Catalog=ADDMStaging;User ID=sa;Password=staging;Encrypt=False";
-                XDocument settings = XDocument.Load(ProgramRunner.ShippedSettingsFile);
-                settings.Root.Element("database").SetAttributeValue("connection-string", connectionString);
-                settings.Root.Element("staging").SetAttributeValue("path", Path.Combine(m_folder, "staging"));
-                string settingsFile = Path.Combine(m_folder, "settings.xml");
-                settings.Save(settingsFile);
-
-                string output;
-                Assert.Equal(0, ProgramRunner.Run(out output, "-x", settingsFile, "-m", "prestaged"));
+                string output, connectionString;
+                Assert.Equal(0, Prestaged(sql, out output, out connectionString));
                 Assert.Contains("Imported 2 rows into table ADDMHost", output);
 
                 using (var connection = new SqlConnection(connectionString))
@@ -68,6 +79,21 @@ namespace ADDMSource.Tests
                     Assert.Equal("success", configuration["StagingState"][0]);
                     Assert.True((DateTime)configuration["StagingState"][2] > (DateTime)configuration["StagingState"][1]);
                 }
+            }
+        }
+
+        [Fact]
+        public void ADateThatCannotBeReadFailsTheLoad()
+        {
+            Directory.CreateDirectory(Path.Combine(m_folder, "staging"));
+            Stage("Host.xml", new[] { "key", "name", "os", "ram", "last_update_success" }, new[] { "h1", "alpha", "Linux", "2048", "yesterday" });
+
+            using (var sql = SqlServer())
+            {
+                string output, connectionString;
+                Assert.Equal(1, Prestaged(sql, out output, out connectionString));
+                Assert.Contains("yesterday", output);
+                Assert.DoesNotContain("Imported", output);
             }
         }
 

@@ -13,6 +13,14 @@ namespace ADDMSource.Tests
             Assert.Contains("-x settings-file", output);
         }
 
+        [Theory]
+        [InlineData("Data Source=db;password=secret")]
+        [InlineData("Data Source=db;PWD = secret;Encrypt=False")]
+        public void TheLoggedCommandLineHidesTheDatabasePassword(string connectionString)
+        {
+            Assert.DoesNotContain("secret", Settings.commandLineString(new[] { "-c", connectionString }));
+        }
+
         [Fact]
         public void OptionsOverrideTheSettingsFile()
         {

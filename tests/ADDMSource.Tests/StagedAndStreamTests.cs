@@ -79,12 +79,14 @@ namespace ADDMSource.Tests
             Assert.Equal(new object[] { "nginx Webserver", "1.22.1", DBNull.Value }, Rows("SELECT Type, Version, ProductVersion FROM dbo.ADDMSoftwareInstance WHERE Type LIKE 'nginx%'").Single());
         }
 
-        [Fact]
-        public void AWebErrorIsRetriedUpToTheAttemptsThenTheRunFails()
+        [Theory]
+        [InlineData("stream")]
+        [InlineData("staged")]
+        public void AWebErrorIsRetriedUpToTheAttemptsThenTheRunFails(string method)
         {
             // Without its data file the stand-in still answers the version query, but each search with 500.
             string output;
-            Assert.Equal(1, Run("stream", Path.Combine(m_folder, "missing.txt"), out output));
+            Assert.Equal(1, Run(method, Path.Combine(m_folder, "missing.txt"), out output));
             Assert.Equal(3, Regex.Matches(output, @"Importing Hosts\.").Count);
             Assert.Contains("1 attempt(s) remaining.", output);
             Assert.DoesNotContain("Importing Software instances.", output);
