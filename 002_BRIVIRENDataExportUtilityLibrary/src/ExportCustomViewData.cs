@@ -27,7 +27,12 @@ namespace BRIVIRENDataExportUtility.Library
             if (dbName != string.Empty)
             {
                 string dbCheckQuery = "select * from sys.databases where name = '" + EscapeSqlLiteral(dbName) + "'";
-                DataAccessorSource.ExecuteNonQuery(dbCheckQuery);
+                // A catalog that sys.databases doesn't list ends the process as a missing one does.
+                if (DataAccessorSource.GetScaler(dbCheckQuery) == null)
+                {
+                    Logger.LogInfo(BRIVIRENDataExportUtilityResourceLibrary.resourceManager.GetString("DeafultDB"));
+                    Environment.Exit(1);
+                }
             }
             else
             {
