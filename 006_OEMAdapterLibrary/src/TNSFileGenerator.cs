@@ -18,8 +18,8 @@ namespace OEMAdapter.Library
         private DataSet _TargetPropertiesData;
         private DataSet _TargetsData;
         /// <summary>
-        /// Shared across builds, so calling GenerateFile twice on one instance writes the first
-        /// run's text again ahead of the second.
+        /// Cleared by each GenerateFile, so a second call on one instance writes only its own run's
+        /// text.
         /// </summary>
         private StringBuilder sb = new StringBuilder();
 
@@ -32,6 +32,7 @@ namespace OEMAdapter.Library
         {
 
             Logger.LogInfo("Generating file");
+            sb.Clear();
 
 
             // Must run before building, since both builders read _TargetsData and GetProperty
