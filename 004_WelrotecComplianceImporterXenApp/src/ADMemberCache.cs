@@ -214,9 +214,10 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
                                     // each user is looked up again by SAM account name before the
                                     // check.
                                     UserPrincipal resolvedUser = UserPrincipal.FindByIdentity(context, userPrincipal.SamAccountName);
-                                    // Enabled is nullable; an unknown state counts as disabled and
-                                    // the account is left out.
-                                    if (resolvedUser.Enabled.HasValue && resolvedUser.Enabled.Value)
+                                    // A user the lookup cannot find, e.g. from another domain, or
+                                    // whose nullable Enabled is unknown counts as disabled and the
+                                    // account is left out.
+                                    if (resolvedUser != null && resolvedUser.Enabled.HasValue && resolvedUser.Enabled.Value)
                                     {
                                         adAccounts.Add(user.SamAccountName);
                                     }
@@ -227,9 +228,9 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
                                 }
                                 else if (user is GroupPrincipal)
                                 {
-                                    // Nested groups are kept by Name, which the recursive lookup
-                                    // then searches as a SAM account name.
-                                    relatedGroups.Add(user.Name);
+                                    // Nested groups are kept by SAM account name, which the
+                                    // recursive lookup then searches.
+                                    relatedGroups.Add(user.SamAccountName);
                                 }
                             }
 

@@ -84,6 +84,9 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
 
                         case c_OptionDatabaseConnectionString:
                             m_DatabaseConnectionString = p_Arguments[++i];
+
+                            // Mask the connection string, which can carry a password, when writing the command-line to the output
+                            p_Arguments[i] = "*************";
                             break;
 
                         case c_OptionTimeOut:
@@ -169,7 +172,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
                 // Log all the input parameters as they can contain useful information
                 // for debugging the importer or the XenApp environment...
                 Logger.LogMessage(MessageType.Informational, "Command line arguments:");
-                // Logged after parsing so that the password has already been masked.
+                // Logged after parsing so that the password and connection string have already been masked.
                 foreach(var s in p_Arguments)
                 {
                     Logger.LogMessage(MessageType.Informational, "\t{0}", s);

@@ -38,9 +38,9 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
             // back to "-name".
             if (!string.IsNullOrEmpty(ServerFqdn) && ServerFqdn.Contains("."))
             {
-                // Drops the short name plus the dot, e.g. "srv1.corp.local" with ServerName "srv1"
-                // gives "corp.local"; this assumes the FQDN begins with ServerName.
-                domainName = ServerFqdn.Remove(0, ServerName.Length + 1);
+                // Drops the host part plus the first dot, e.g. "srv1.corp.local" gives
+                // "corp.local".
+                domainName = ServerFqdn.Substring(ServerFqdn.IndexOf('.') + 1);
             }
 
             return domainName;

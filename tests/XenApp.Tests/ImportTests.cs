@@ -35,6 +35,7 @@ namespace XenApp.Tests
             Environment.SetEnvironmentVariable(SiteModel.FileVariable, siteFile);
             GlobalSettings.OverrideFarmName = null;
             GlobalSettings.XenAppServers = null;
+            GlobalSettings.RemoteRegistryCheck = false;
 
             TextWriter console = Console.Out;
             var output = new StringWriter();
@@ -66,6 +67,7 @@ namespace XenApp.Tests
         [Theory]
         [InlineData]
         [InlineData("-h")]
+        [InlineData("-d", "Data Source=db;User ID=sa;Password=hunter2", "-h")]
         public void ShowsUsage(params string[] p_Arguments)
         {
             string output = Run(null, null, p_Arguments);
@@ -73,6 +75,8 @@ namespace XenApp.Tests
             Assert.Equal(0, m_ExitCode);
             Assert.Contains("ImportXenAppData.exe -s <Controller[,Controller...]>", output);
             Assert.DoesNotContain("Fetching applications", output);
+            // The logged arguments hide the connection string's password.
+            Assert.DoesNotContain("hunter2", output);
         }
 
         [Fact]
@@ -145,6 +149,17 @@ namespace XenApp.Tests
             Assert.Equal(PowerState.On, machines.Single(m => m.Uid == 201).PowerState);
             Assert.Equal(PowerState.Off, machines.Single(m => m.Uid == 202).PowerState);
             // The evidence pass then reads the application from the machine turned on.
+            Assert.Contains(@"Attempting to resolve file properties from '\\127.0.0.12\C$\Windows\System32\calc.exe'", output);
+        }
+
+        [Theory]
+        [InlineData(@"""C:\\Windows\\notepad.exe""", @"""""")] // an application with no executable
+        [InlineData(null, null, "-r", "true")] // no remote registry can be read here
+        public void AnApplicationOrRegistryThatCannotBeReadLeavesTheOtherGroupsResolved(string p_Replace, string p_With, params string[] p_Arguments)
+        {
+            string output = Run(p_Replace, p_With, new[] { "-s", "localhost", "-o", OutputFile }.Concat(p_Arguments).ToArray());
+
+            Assert.Equal(0, m_ExitCode);
             Assert.Contains(@"Attempting to resolve file properties from '\\127.0.0.12\C$\Windows\System32\calc.exe'", output);
         }
 

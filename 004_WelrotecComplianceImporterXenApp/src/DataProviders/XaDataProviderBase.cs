@@ -418,7 +418,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                 {
                     // The drive colon becomes the admin share marker: "C:\App\a.exe" on
                     // "srv01.corp.local" becomes "\\srv01.corp.local\C$\App\a.exe".
-                    file = string.Format("\\\\" + remoteServerDomainName + "\\" + p_File.Replace(":", "$"));
+                    file = string.Format("\\\\{0}\\{1}", remoteServerDomainName, p_File.Replace(":", "$"));
                 }
 
                 Logger.LogMessage(MessageType.Informational, "Attempting to retrieve file information {0}.", file);
@@ -546,14 +546,16 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                 XPathNavigator xpathNav = doc.CreateNavigator();
 
                 // The application node name must exactly match its corresponding application's program name in XA
-                string a = System.Security.SecurityElement.Escape(p_XaApplication.ProfileProgramName);
+                // XPath decodes no entities, so the name is quoted as it is, in double quotes when
+                // it holds an apostrophe.
+                string a = p_XaApplication.ProfileProgramName.Contains("'") ? "\"" + p_XaApplication.ProfileProgramName + "\"" : "'" + p_XaApplication.ProfileProgramName + "'";
 
-                string f = DataHelper.GetXpathValueSingle(xpathNav, null, string.Format("/Package/Targets/Target/Apps/App[Name='{0}']/InitialExe[1]", a));
+                string f = DataHelper.GetXpathValueSingle(xpathNav, null, string.Format("/Package/Targets/Target/Apps/App[Name={0}]/InitialExe[1]", a));
                 if (!string.IsNullOrEmpty(f))
                 {
                     fileName = Path.GetFileName(DataHelper.CleanXenAppFilePath(f, false));
                 }
-                version = DataHelper.GetXpathValueSingle(xpathNav, null, string.Format("/Package/Targets/Target/Apps/App[Name='{0}']/Version[1]", a));
+                version = DataHelper.GetXpathValueSingle(xpathNav, null, string.Format("/Package/Targets/Target/Apps/App[Name={0}]/Version[1]", a));
             }
             catch
             {
@@ -646,15 +648,15 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
             Logger.LogMessage(MessageType.Informational, "Fetching users from inside local group '{0}' on machine '{1}'", p_GroupName, p_DomainName);
 
             // Enumerate local group membership 
-            DirectoryEntry entry = GetLocalGroupEntry(p_DomainName, p_GroupName);
+            using DirectoryEntry entry = GetLocalGroupEntry(p_DomainName, p_GroupName);
 
-            PrincipalContext context = new PrincipalContext(ContextType.Machine, p_DomainName);
-            GroupPrincipal gp = GroupPrincipal.FindByIdentity(context, p_GroupName);
+            using PrincipalContext context = new PrincipalContext(ContextType.Machine, p_DomainName);
+            using GroupPrincipal gp = GroupPrincipal.FindByIdentity(context, p_GroupName);
             if (gp != null)
             {
                 // With recursion on, users in nested groups are returned as well as direct
                 // members.
-                PrincipalSearchResult<Principal> members = gp.GetMembers(true);
+                using PrincipalSearchResult<Principal> members = gp.GetMembers(true);
 
                 var enumerator = members.GetEnumerator();
 
@@ -684,10 +686,10 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                         // Local groups inside of local groups aren't yet supported
                         if (p.ContextType == ContextType.Domain)
                         {
-                            if (!string.IsNullOrEmpty(p.DistinguishedName))
+                            if (p is UserPrincipal && !string.IsNullOrEmpty(p.DistinguishedName))
                             {
-                                // The cast yields null for a domain group or computer; reading
-                                // Enabled then throws, and the catch counts it as a failure.
+                                // Domain computers and other non-user principals are passed over
+                                // above, so the cast always yields a user.
                                 UserPrincipal userPricipal = p as UserPrincipal;
 
                                 totalAdUserInSpecifiedLocalGroupCount++;
@@ -778,16 +780,16 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
         {
             string ret = string.Empty;
 
-            // The partitions container under the configuration naming context holds the
-            // cross-references that carry NetBIOS names.
-            var dnForFlatNameLookup = "LDAP://CN=Partitions,CN=Configuration," + p_FullyQualifiedLDAPDomainName;
-            var configRootEntry = new DirectoryEntry(dnForFlatNameLookup);
-            var configSearcher = new DirectorySearcher(configRootEntry);
-            // Every partition with a NetBIOS name matches; the first result's cn is taken, with no
-            // check that it belongs to the domain in the argument.
-            configSearcher.Filter = "netbiosname=*";
+            // The partitions container under the forest's configuration naming context, which
+            // RootDSE names, holds the cross-references that carry NetBIOS names.
+            using var rootDse = new DirectoryEntry("LDAP://RootDSE");
+            var dnForFlatNameLookup = "LDAP://CN=Partitions," + rootDse.Properties["configurationNamingContext"].Value;
+            using var configRootEntry = new DirectoryEntry(dnForFlatNameLookup);
+            using var configSearcher = new DirectorySearcher(configRootEntry);
+            // Only the cross-reference whose nCName is the domain in the argument matches.
+            configSearcher.Filter = "(&(netbiosname=*)(nCName=" + p_FullyQualifiedLDAPDomainName + "))";
             configSearcher.PropertiesToLoad.Add("cn");
-            SearchResultCollection configSearchResult = configSearcher.FindAll();
+            using SearchResultCollection configSearchResult = configSearcher.FindAll();
 
             if (configSearchResult.Count > 0)
             {

@@ -319,7 +319,16 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                 var machineEnvVariables = new Dictionary<string, string>();
                 if (GlobalSettings.RemoteRegistryCheck)
                 {
-                    ResolveRegValues(machine.IPAddress, machineEnvVariables, CommonRegPaths);
+                    // A machine that is off or unreachable leaves its variables unresolved.
+                    try
+                    {
+                        ResolveRegValues(machine.IPAddress, machineEnvVariables, CommonRegPaths);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.LogMessage(MessageType.Error, "Cannot read the registry of {0}. See error below.", machine.MachineName);
+                        Logger.LogMessage(MessageType.Error, ex.ToString());
+                    }
                 }
                 #endregion
 
@@ -430,10 +439,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                                 {
 
                                     Logger.LogMessage(MessageType.Warning, "CommandLineExecutable for application '{0}' is empty. Could not get file details.", app.ApplicationName);
-                                    // This returns from the whole method, not just the loop.
-                                    // Remaining applications and all later desktop groups get no
-                                    // file details.
-                                    return;
+                                    continue;
                                 }
 
                                 FillServerHostedApplicationDetails(app, machine.IPAddress);
@@ -490,7 +496,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                         }
                         else
                         {
-                            Logger.LogMessage(MessageType.Error, "Could not resolve the environment variables for application {0} the Path was {1}", app.ApplicationFileName, app.CommandLineExecutable);
+                            Logger.LogMessage(MessageType.Error, "Could not resolve the environment variables for application {0} the Path was {1}", app.ApplicationName, app.CommandLineExecutable);
                             Logger.LogMessage(MessageType.Error, "Continuing with the next application");
                         }
                     }

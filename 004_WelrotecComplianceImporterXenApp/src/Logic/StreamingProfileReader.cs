@@ -76,7 +76,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
             {
                 if (p_FilePath.ToLower().StartsWith("http"))
                 {
-                    string remoteFilePath = String.Format(@"{0}/{1}/{2}", p_FilePath.Substring(0, p_FilePath.LastIndexOf('/') + 1), p_GuidVer,
+                    string remoteFilePath = String.Format(@"{0}{1}/{2}", p_FilePath.Substring(0, p_FilePath.LastIndexOf('/') + 1), p_GuidVer,
                         remoteFileNamePath);
 
                     // The GUID prefix keeps concurrent downloads from overwriting each other in
@@ -239,6 +239,10 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
             // if looking for WOW64 returns nothing, try without the 'w' 
             if (GetChildKeys(p_SubKeyHandle).Count == 0)
             {
+                // The empty key is closed first; a failed fallback open then leaves no handle.
+                if (p_SubKeyHandle != IntPtr.Zero)
+                    CloseRegKey(p_SubKeyHandle);
+                p_SubKeyHandle = IntPtr.Zero;
                 OpenRegKey(p_RegHiveHandle, @"REGISTRY\MACHINE\software\_ow6432node\Microsoft\Windows\CurrentVersion\Uninstall", out p_SubKeyHandle);
             }
 
@@ -253,8 +257,8 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
                 Logger.LogMessage(MessageType.Informational, "Found installer evidence from 32bit registry '{0}'; '{1}'; '{2}'", DisplayName, Version, Publisher);
             }
 
-            // Only the last opened handle is closed. The first handle is overwritten when the
-            // fallback path is opened.
+            // The first handle was closed before the fallback path was opened, so this closes
+            // the one still open.
             if (p_SubKeyHandle != IntPtr.Zero)
                 CloseRegKey(p_SubKeyHandle);
 
