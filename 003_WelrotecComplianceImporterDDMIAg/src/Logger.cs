@@ -71,7 +71,7 @@ namespace Welrotec.Compliance.Importer.DDMIAgent
 					// OpenOrCreate starts at offset 0, so the stream seeks to the end to append
 					// rather than overwrite.
 					stream.BaseStream.Seek(0, SeekOrigin.End);
-					builder.Append(DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff"));
+					builder.Append(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
 					builder.Append(" : ");
 					builder.Append(Thread.CurrentThread.ManagedThreadId);
 					builder.Append(" : ");

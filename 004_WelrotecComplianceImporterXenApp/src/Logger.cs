@@ -60,7 +60,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
                 logstream.BaseStream.Seek(0, SeekOrigin.End);
 
                 //Log Message Format: Date & Time Separator Severity Separator Message - Lang agnostic
-                message.Append(DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff"));
+                message.Append(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                 message.Append(" : ");
                 message.Append(p_Severity.ToString());
                 message.Append(" : ");

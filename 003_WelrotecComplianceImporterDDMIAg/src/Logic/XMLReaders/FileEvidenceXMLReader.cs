@@ -444,13 +444,14 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
             {
                 return p_rawMACAddress;
             }
-            // The length is checked after trimming but the substrings come from the untrimmed
-            // value, so padded input is sliced from its untrimmed start.
-            if (p_rawMACAddress.Trim().Length != 12)
+            // The length is checked and the pairs are cut after trimming, so padding around the
+            // twelve characters is dropped.
+            string mac = p_rawMACAddress.Trim();
+            if (mac.Length != 12)
             {
                 return p_rawMACAddress;
             }
-            return string.Format("{0}:{1}:{2}:{3}:{4}:{5}", p_rawMACAddress.Substring(0, 2), p_rawMACAddress.Substring(2, 2), p_rawMACAddress.Substring(4, 2), p_rawMACAddress.Substring(6, 2), p_rawMACAddress.Substring(8, 2), p_rawMACAddress.Substring(10, 2));
+            return string.Format("{0}:{1}:{2}:{3}:{4}:{5}", mac.Substring(0, 2), mac.Substring(2, 2), mac.Substring(4, 2), mac.Substring(6, 2), mac.Substring(8, 2), mac.Substring(10, 2));
         }
 
         public override int FieldCount
