@@ -330,8 +330,9 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 
 			// Create Views used for mapping - NodeCPU
 			StartView("NodeCPU");
-			// Virtual CPUs are excluded. For a node with 2 CPUs of 4 cores each, this gives
-			// NumberOfProcessors 2 and NumberOfCores 8. A null count is treated as 0.
+			// Virtual CPUs are excluded; a null flag counts as not virtual. For a node with 2 CPUs
+			// of 4 cores each, this gives NumberOfProcessors 2 and NumberOfCores 8. A null count is
+			// treated as 0.
 			m_SB.Append(
 				"	SELECT\r\n" +
 				"		lnk_comp_cpu.End1 AS NodeID,\r\n" +
@@ -343,7 +344,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 				"	FROM dbo.ci_CPU AS cpu\r\n" +
 				"	JOIN dbo.link_ComputerCPU AS lnk_comp_cpu\r\n" +
 				"		ON cpu.ID = lnk_comp_cpu.End2\r\n" +
-				"	WHERE cpu.IsVirtual <> 1\r\n" +
+				"	WHERE ISNULL(cpu.IsVirtual, 0) <> 1\r\n" +
 				"	GROUP BY lnk_comp_cpu.End1\r\n");
 			EndView();
 

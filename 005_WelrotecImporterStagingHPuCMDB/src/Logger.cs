@@ -63,7 +63,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 
                 tSW.BaseStream.Seek(tFileStream.Length, SeekOrigin.Begin);
 
-                sb.Append(DateTime.Now.ToString("yyyy-MM-dd h:mm:ss.fff"));
+                sb.Append(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
                 sb.Append(" : ");
 
                 string strSeverity = Properties.Resources.ResourceManager.GetString("LoggerMessageType_" + p_Severity.ToString());

@@ -41,7 +41,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
                 }
 
                 // If no server address, assume this is a pre-staged import
-                if (this.Server.Address == null)
+                if (String.IsNullOrEmpty(this.Server.Address))
                 {
                     this.Staging.Method = SettingsStaging.Methods.PRESTAGED;
                 }
@@ -110,7 +110,15 @@ namespace Welrotec.Importer.Staging.HPuCMDB
             }
 
             // Apply all direct parameter settings
-            ParseArguments(settings, p_Args);
+            try
+            {
+                ParseArguments(settings, p_Args);
+            }
+            catch (Exception e)
+            {
+                Logger.LogMessage(MessageType.Error, "*** ERROR: Failed to apply the command-line options: {0}", e.Message);
+                return null;
+            }
 
             // Check all settings are relevant / valid
             if (settings.Server.Protocol.ToLower() != "http" && settings.Server.Protocol.ToLower() != "https")
@@ -196,7 +204,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
                         if (index + 1 < p_Args.Count())
                         {
                             // The value is upper-cased to match the enum names. An unknown name
-                            // throws ArgumentException, which Create does not catch.
+                            // throws ArgumentException, which Create catches and reports.
                             p_Settings.Staging.Method = (SettingsStaging.Methods)Enum.Parse(typeof(SettingsStaging.Methods), p_Args[++index].ToUpper());
                         }
                         break;
@@ -243,7 +251,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
                 else if (arg == "-c" && index + 1 < p_Args.Count())
                 {
                     // Obfuscate Database connection
-                    sbcommand.Append(p_Args[index] + " \"" + Regex.Replace(p_Args[index + 1], "Password[ ]*=[ ]*([^;]*)", @"Password=*******", RegexOptions.IgnoreCase) + "\"");
+                    sbcommand.Append(p_Args[index] + " \"" + Regex.Replace(p_Args[index + 1], "(Password|Pwd)[ ]*=[ ]*([^;]*)", @"$1=*******", RegexOptions.IgnoreCase) + "\"");
                     index++;
                 }
                 else

@@ -7,8 +7,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 	{
 		public SettingsServer(XElement p_Node)
 		{
-			// A missing element keeps the property initialisers. That leaves Port at 0 rather than
-			// the attribute default of 80.
+			// A missing element keeps the property initialisers.
 			if (p_Node != null)
 			{
 				Protocol = Settings.GetStringAttribute(p_Node, "protocol", "http");
@@ -22,7 +21,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 		}
 
 		public string Protocol { get; set; } = "http";
-		public int Port { get; set; }
+		public int Port { get; set; } = 80;
 		public string Address { get; set; }
 		public string Username { get; set; }
 		public string Password { get; set; }

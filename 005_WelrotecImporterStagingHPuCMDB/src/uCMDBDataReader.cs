@@ -389,6 +389,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
         public override object GetValue(int ordinal)
         {
             CheckOrdinal(ordinal);
+            EnsureCurrentRow();
 
             try
             {
@@ -407,11 +408,11 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 
         public override int GetValues(object[] p_Values)
         {
-            // An array shorter than the column count is filled partly; the return value is still
-            // the full column count.
+            // An array shorter than the column count is filled partly; the return value is the
+            // number of values copied.
             if (p_Values.Length > m_IndexedColumns.Length)
             {
-                throw new ArgumentException("values", "The size of given array must equal the number of columns in the data reader");
+                throw new ArgumentException("The size of given array must equal the number of columns in the data reader", "values");
             }
 
             for(int i = 0; i < p_Values.Length; ++i)
@@ -419,7 +420,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
                 p_Values[i] = m_CurrentRow[i];
             }
 
-            return m_IndexedColumns.Length;
+            return p_Values.Length;
         }
 
         public override bool IsDBNull(int ordinal)
@@ -480,9 +481,8 @@ namespace Welrotec.Importer.Staging.HPuCMDB
         {
             get
             {
-                // True once any topology map of the matching data type has content, even if no
-                // rows matched the label.
-                return m_DataRowEnumerator != null;
+                // True once any row matched this table's label.
+                return m_DataRows != null && m_DataRows.Count > 0;
             }
         }
 

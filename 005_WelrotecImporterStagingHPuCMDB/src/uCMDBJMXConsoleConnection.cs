@@ -10,10 +10,9 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
 
         public uCMDBJMXConsoleConnection(string p_Protocol, int p_Port, string p_Server, string p_UserName, string p_Password, int p_Timeout,
             bool p_HTTPSCheckServerCertificate, SettingsMapping p_Mapping = null) {
-            if (p_HTTPSCheckServerCertificate == false) {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = delegate (object e, System.Security.Cryptography.X509Certificates.X509Certificate m, System.Security.Cryptography.X509Certificates.X509Chain p, System.Net.Security.SslPolicyErrors s) { return true; };
-            }            
-            this.m_Stream = uCMDBJMXConsoleConnection.HTTPStream(p_Protocol, p_Port, p_Server, p_UserName, p_Password, p_Timeout, p_HTTPSCheckServerCertificate, p_Mapping);
+            if (p_Mapping != null) {
+                this.m_Stream = uCMDBJMXConsoleConnection.HTTPStream(p_Protocol, p_Port, p_Server, p_UserName, p_Password, p_Timeout, p_HTTPSCheckServerCertificate, p_Mapping);
+            }
         }
 
         public static System.IO.Stream HTTPStream(string p_Protocol, int p_Port, string p_Server, string p_UserName, string p_Password, int p_Timeout,
@@ -22,12 +21,14 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
             System.Net.NetworkCredential tCredentials = new System.Net.NetworkCredential(p_UserName, p_Password);
             // retrieving amount of records to retrieve
             UriBuilder tURIQueryResultCount = new UriBuilder(p_Protocol, p_Server, p_Port, "jmx-console/HtmlAdaptor", string.Format("?action=invokeOpByName&name=UCMDB%3Aservice%3DTQL+Services&methodName=retrieveTqlResultCount&arg0=1&arg1={0}&arg2=True", p_Mapping.Query));
+            System.Net.Security.RemoteCertificateValidationCallback tCertificateCallback = null;
             if (p_HTTPSCheckServerCertificate == false) {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = delegate (object e, System.Security.Cryptography.X509Certificates.X509Certificate m, System.Security.Cryptography.X509Certificates.X509Chain p, System.Net.Security.SslPolicyErrors s) { return true; };
+                tCertificateCallback = delegate (object e, System.Security.Cryptography.X509Certificates.X509Certificate m, System.Security.Cryptography.X509Certificates.X509Chain p, System.Net.Security.SslPolicyErrors s) { return true; };
             }
             // conversion of URI to httpWebRequest
             HttpWebRequest tWebRequestQueryResultCount = (HttpWebRequest)WebRequest.Create(tURIQueryResultCount.Uri);
             tWebRequestQueryResultCount.Credentials = tCredentials;
+            tWebRequestQueryResultCount.ServerCertificateValidationCallback = tCertificateCallback;
             tWebRequestQueryResultCount.Method = "GET";
             tWebRequestQueryResultCount.Accept = "text/xml";
             tWebRequestQueryResultCount.KeepAlive = false; // disabling keep alive to avoid errors for consecutive connections
@@ -37,13 +38,15 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
             System.IO.TextReader streamReader = new System.IO.StreamReader(tResponseStream);
             // Read the content of streamReader.
             string tReturnedString = streamReader.ReadToEnd();
-            string tQueryResultCount = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("<pre>Count for pattern "+ p_Mapping.Query + ": <pre>(?<inbetween>.+?)</pre>")).Groups["inbetween"].Value;
+            tWebResponseQueryResultCount.Close();
+            string tQueryResultCount = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("<pre>Count for pattern {0}: <pre>(?<inbetween>.+?)</pre>", System.Text.RegularExpressions.Regex.Escape(p_Mapping.Query))).Groups["inbetween"].Value;
 
             // retrieving records
             UriBuilder tURIQueryResult = new UriBuilder(p_Protocol, p_Server, p_Port, "jmx-console/HtmlAdaptor", string.Format("?action=invokeOpByName&name=UCMDB%3Aservice%3DTQL+Services&methodName=retrieveTqlResult&arg0=1&arg1={0}&arg2={1}&arg3=mapxml", p_Mapping.Query, tQueryResultCount));
             // conversion of URI to httpWebRequest
             HttpWebRequest tWebRequestQueryResult = (HttpWebRequest)WebRequest.Create(tURIQueryResult.Uri);
             tWebRequestQueryResult.Credentials = tCredentials;
+            tWebRequestQueryResult.ServerCertificateValidationCallback = tCertificateCallback;
             tWebRequestQueryResult.Method = "GET";
             tWebRequestQueryResult.Accept = "text/xml";
             tWebRequestQueryResult.KeepAlive = false; // disabling keep alive to avoid errors for consecutive connections
@@ -56,7 +59,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
         // utility property to get to the total bytes read as the xmlReader progresses through the file
         public long BytesRead {
             get {
-                if (this.m_Stream != null)
+                if (this.m_Stream != null && this.m_Stream.CanSeek)
                     return this.m_Stream.Position;
                 else return 0;
             }
@@ -68,12 +71,14 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
             System.Net.NetworkCredential tCredentials = new System.Net.NetworkCredential(p_UserName, p_Password);
             // retrieving amount of records to retrieve
             UriBuilder tUriConnect = new UriBuilder(p_Protocol, p_Server, p_Port, "/ucmdb-api/connect", "");
+            System.Net.Security.RemoteCertificateValidationCallback tCertificateCallback = null;
             if (p_HTTPSCheckServerCertificate == false) {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = delegate (object e, System.Security.Cryptography.X509Certificates.X509Certificate m, System.Security.Cryptography.X509Certificates.X509Chain p, System.Net.Security.SslPolicyErrors s) { return true; };
+                tCertificateCallback = delegate (object e, System.Security.Cryptography.X509Certificates.X509Certificate m, System.Security.Cryptography.X509Certificates.X509Chain p, System.Net.Security.SslPolicyErrors s) { return true; };
             }
             // conversion of URI to httpWebRequest
             HttpWebRequest tWebRequestQueryResultCount = (HttpWebRequest)WebRequest.Create(tUriConnect.Uri);
             tWebRequestQueryResultCount.Credentials = tCredentials;
+            tWebRequestQueryResultCount.ServerCertificateValidationCallback = tCertificateCallback;
             tWebRequestQueryResultCount.Method = "GET";
             tWebRequestQueryResultCount.Accept = "text/xml";
             tWebRequestQueryResultCount.KeepAlive = false; // disabling keep alive to avoid errors for consecutive connections
@@ -84,6 +89,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
             System.IO.TextReader streamReader = new System.IO.StreamReader(tResponseStream);
             // Read the content of streamReader.
             string tReturnedString = streamReader.ReadToEnd();
+            tWebResponseQueryResultCount.Close();
             tServerVersion = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("ServerVersion=(?<inbetween>.+?).$"), System.Text.RegularExpressions.RegexOptions.Multiline).Groups["inbetween"].Value;
             tBuildNumber = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("BuildNumber=(?<inbetween>.+?).$"), System.Text.RegularExpressions.RegexOptions.Multiline).Groups["inbetween"].Value;
             return String.Format("{0}.{1}", tServerVersion, tBuildNumber);

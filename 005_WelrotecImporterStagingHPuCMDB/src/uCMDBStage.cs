@@ -393,6 +393,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 						ts_Stream.Write(sqlOutput);
 					}
 				}
+				SetuCMDBStagingState(ts_Settings, "success");
 				return 0;
 			}
 

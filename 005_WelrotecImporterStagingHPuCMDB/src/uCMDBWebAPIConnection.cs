@@ -41,12 +41,14 @@ namespace Welrotec.Importer.Staging.HPuCMDB
             NetworkCredential tCredentials = new NetworkCredential(p_Server.Username, p_Server.Password);
             // retrieving amount of records to retrieve
             UriBuilder tUriConnect = new UriBuilder(p_Server.Protocol, p_Server.Address, p_Server.Port, "/ucmdb-api/connect", "");
+            System.Net.Security.RemoteCertificateValidationCallback tCertificateCallback = null;
             if (p_Server.HttpsCheckServerCertificate == false) {
-                System.Net.ServicePointManager.ServerCertificateValidationCallback = delegate (object e, System.Security.Cryptography.X509Certificates.X509Certificate m, System.Security.Cryptography.X509Certificates.X509Chain p, System.Net.Security.SslPolicyErrors s) { return true; };
+                tCertificateCallback = delegate (object e, System.Security.Cryptography.X509Certificates.X509Certificate m, System.Security.Cryptography.X509Certificates.X509Chain p, System.Net.Security.SslPolicyErrors s) { return true; };
             }
             // conversion of URI to httpWebRequest
             HttpWebRequest tWebRequestQueryResultCount = (HttpWebRequest)WebRequest.Create(tUriConnect.Uri);
             tWebRequestQueryResultCount.Credentials = tCredentials;
+            tWebRequestQueryResultCount.ServerCertificateValidationCallback = tCertificateCallback;
             tWebRequestQueryResultCount.Method = "GET";
             tWebRequestQueryResultCount.Accept = "text/xml";
             tWebRequestQueryResultCount.KeepAlive = false; // disabling keep alive to avoid errors for consecutive connections
@@ -57,6 +59,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
             System.IO.TextReader streamReader = new System.IO.StreamReader(tResponseStream);
             // Read the content of streamReader.
             string tReturnedString = streamReader.ReadToEnd();
+            tWebResponseQueryResultCount.Close();
             tServerVersion = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("ServerVersion=(?<inbetween>.+?).$"), RegexOptions.Multiline).Groups["inbetween"].Value;
             tBuildNumber = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("BuildNumber=(?<inbetween>.+?).$"), RegexOptions.Multiline).Groups["inbetween"].Value;
             return string.Format("{0}.{1}", tServerVersion, tBuildNumber);

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Xml.Linq;
 using TestCommon;
+using Welrotec.Importer.Staging.HPuCMDB;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -105,6 +107,32 @@ namespace uCMDBStaging.Tests
         }
 
         [Fact]
+        public void TheLoggedCommandLineHidesAPwdPassword()
+        {
+            NewFolder();
+            Assert.Equal(-1, Run(out string output, "-c", "Server=127.0.0.1;Pwd=secret", "-h"));
+            Assert.DoesNotContain("secret", output);
+        }
+
+        [Theory]
+        [InlineData("-m", "bogus")]
+        [InlineData("-s", "127.0.0.1:8080/ucmdb")]
+        public void ABadOptionValueMakesCreateReturnNullWithStatusOne(string option, string value)
+        {
+            NewFolder();
+            Assert.Null(Settings.Create(new[] { "-x", SettingsFile, option, value }, out int status));
+            Assert.Equal(1, status);
+        }
+
+        [Fact]
+        public void AJmxConnectionWithoutAQueryLeavesTheProcessCertificateCheck()
+        {
+            NewFolder();
+            Assert.Equal(0, new uCMDBJMXConsoleConnection("https", 1, "127.0.0.1", "admin", "admin", 5, false).BytesRead);
+            Assert.Null(ServicePointManager.ServerCertificateValidationCallback);
+        }
+
+        [Fact]
         public void GenerateWritesTheSchemaScriptToAFileAndToTheConsole()
         {
             string file = Path.Combine(NewFolder(), "schema.sql");
@@ -189,6 +217,21 @@ namespace uCMDBStaging.Tests
         }
 
         [Fact]
+        public void NodeCPUCountsTheCPUsWithoutAVirtualFlag()
+        {
+            using (StubProcess sql = SqlServer(NewFolder(), out string db))
+            {
+                Rows(db, "DROP TABLE dbo.ci_CPU");
+                Rows(db, "CREATE TABLE dbo.ci_CPU (ID int, Name nvarchar(128), CoreNumber int, LogicalCPUCount int, CpuClockSpeed float, IsVirtual bit)");
+                Rows(db, "INSERT INTO dbo.ci_CPU VALUES (1, 'Xeon', 20, 40, 2100, NULL), (2, 'Xeon', 20, 40, 2100, 0), (3, 'vCPU', 2, 2, 2400, 1)");
+                Rows(db, "DROP TABLE dbo.link_ComputerCPU");
+                Rows(db, "CREATE TABLE dbo.link_ComputerCPU (End1 int, End2 int)");
+                Rows(db, "INSERT INTO dbo.link_ComputerCPU VALUES (7, 1), (7, 2), (7, 3)");
+                Assert.Equal(new[] { "7|2|40|80" }, Rows(db, "SELECT NodeID, NumberOfProcessors, NumberOfCores, NumberOfLogicalProcessors FROM dbo.NodeCPU"));
+            }
+        }
+
+        [Fact]
         public void StagedWritesTheFilesAndLoadsThem()
         {
             string dir = NewFolder();
@@ -214,6 +257,10 @@ namespace uCMDBStaging.Tests
                 // a second load replaces the rows of the first (tables are emptied before each load)
                 for (int run = 0; run < 2; run++)
                     Assert.Equal(0, Run(out _, "-x", SettingsFile, "-s", "127.0.0.1:1", "-c", db, "-m", "prestaged", "-f", dir));
+                // a server element without an address makes the settings file's import a prestaged one
+                string settings = Path.Combine(dir, "settings.xml");
+                File.WriteAllText(settings, File.ReadAllText(SettingsFile).Replace("address=\"127.0.0.1\" ", ""));
+                Assert.Equal(0, Run(out _, "-x", settings, "-c", db, "-f", dir));
                 AssertLoaded(db);
             }
         }
