@@ -21,7 +21,7 @@ namespace BRIVIRENDataExportUtility.Library
             LicensingCheck(TenantId);
             IDataAccess DataAccessorSource = DataAccessFactory.GetDataAccessor(DBType.SQLServer);
             //Check for valid Database
-            string dbName = (((SQLDataAccess)DataAccessorSource).ConnectionString.Split(';')).ToList().FirstOrDefault(stringToCheck => stringToCheck.Contains("Initial Catalog")).Split('=')[1].ToString();
+            string dbName = ((SQLDataAccess)DataAccessorSource).ConnectionString.Split(';').ToList().FirstOrDefault(stringToCheck => stringToCheck.Contains("Initial Catalog")).Split('=')[1];
             // The catalog name is the text after the first '=' of the first connection string part
             // containing "Initial Catalog"; a missing part throws NullReferenceException.
             if (dbName != string.Empty)
@@ -40,21 +40,19 @@ namespace BRIVIRENDataExportUtility.Library
                 // Ends the whole process with exit code 1 rather than throwing to the caller.
                 Environment.Exit(1);
             }
-            string lastImportDateQuery = "";
-            string ImportType = "";
-            lastImportDateQuery = "select ImportTypeId from ImportTypes where ImportTypeDesc= '" + EscapeSqlLiteral(QueryName) + "'";
-            object ImportTypeId = DataAccessorSource.GetScaler(lastImportDateQuery) != null ? DataAccessorSource.GetScaler(lastImportDateQuery) : null;
+            string lastImportDateQuery = "select ImportTypeId from ImportTypes where ImportTypeDesc= '" + EscapeSqlLiteral(QueryName) + "'";
+            object ImportTypeId = DataAccessorSource.GetScaler(lastImportDateQuery);
             lastImportDateQuery = "select max(ImportDate) from importlog where ImportTypeId = '" + EscapeSqlLiteral(ImportTypeId != null ? ImportTypeId.ToString() : null) + "'";
-            object maxDT = DataAccessorSource.GetScaler(lastImportDateQuery) != null ? DataAccessorSource.GetScaler(lastImportDateQuery) : null;
+            object maxDT = DataAccessorSource.GetScaler(lastImportDateQuery);
 
             // Example: a last import at 5 March 2024 14:07:09 becomes "2024-03-05 14:07:09"; a
             // NULL max gives an empty quoted literal.
-            ImportType = (maxDT != System.DBNull.Value ? Convert.ToDateTime(maxDT).ToString("yyyy-MM-dd HH:mm:ss") : null);
+            string lastImportDate = (maxDT != System.DBNull.Value ? Convert.ToDateTime(maxDT).ToString("yyyy-MM-dd HH:mm:ss") : null);
 
             // Placeholders {ImportDate}, {TenantId} and {ViewId} in the query file are replaced
             // with quoted literals.
             string sql = GetQuery(QueryName);
-            sql = sql.Replace("{ImportDate}", "'" + ImportType + "'");
+            sql = sql.Replace("{ImportDate}", "'" + lastImportDate + "'");
             // A TenantId of -1 means no specific tenant and puts an empty string literal in place
             // of {TenantId}.
             if (TenantId != -1)
@@ -96,8 +94,8 @@ namespace BRIVIRENDataExportUtility.Library
         /// </summary>
         private static string GetQuery(string QueryName)
         {
-            string xlsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Queries", QueryName + ".txt");
-            StreamReader fileReader = new StreamReader(xlsFile);
+            string queryFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Queries", QueryName + ".txt");
+            StreamReader fileReader = new StreamReader(queryFile);
             var queryString = fileReader.ReadToEnd();
             fileReader.Close();
             return queryString;

@@ -81,18 +81,18 @@ namespace BRIVIRENDataExportUtility.Library
                         SqlDataReader readSrcTable = sqlCommand.ExecuteReader();
                         // SqlBulkCopy opens its own connection to the target, so source and target
                         // can be different servers.
-                        using (SqlBulkCopy iwrite = new SqlBulkCopy(TargetDataConnectionString))
+                        using (SqlBulkCopy bulkCopy = new SqlBulkCopy(TargetDataConnectionString))
                         {
                             try
                             {
-                                iwrite.BulkCopyTimeout = 0;
+                                bulkCopy.BulkCopyTimeout = 0;
                                 // The target table must already exist with columns that match the
                                 // query result, or WriteToServer throws.
-                                iwrite.DestinationTableName = TargetTableName;
-                                iwrite.WriteToServer(readSrcTable);
+                                bulkCopy.DestinationTableName = TargetTableName;
+                                bulkCopy.WriteToServer(readSrcTable);
                                 readSrcTable.Close();
 
-                                iwrite.Close();
+                                bulkCopy.Close();
 
                             }
                             catch
