@@ -34,16 +34,12 @@ namespace OEMAdapter.Library
 
         public static string GetTargetTypes()
         {
-            string TNSFile = string.Empty;
-            TNSFile = System.Configuration.ConfigurationManager.AppSettings["TargetTypes"];
-            return TNSFile;
+            return System.Configuration.ConfigurationManager.AppSettings["TargetTypes"];
         }
 
         public static string GetTargetProperties()
         {
-            string TNSFile = string.Empty;
-            TNSFile = System.Configuration.ConfigurationManager.AppSettings["TargetProperties"];
-            return TNSFile;
+            return System.Configuration.ConfigurationManager.AppSettings["TargetProperties"];
         }
     }
 }

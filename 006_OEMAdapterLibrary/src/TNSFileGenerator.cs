@@ -92,7 +92,6 @@ namespace OEMAdapter.Library
             Logger.LogInfo("Getting data from the OEM repository");
 
 
-            string TargetData = string.Empty;
             IDataAccess ida = DataAccessFactory.GetDataAccessor(DBType.Oracle);
 
             //get schema name 
@@ -172,7 +171,7 @@ namespace OEMAdapter.Library
 
         private void pBuildDiscoFile()
         {
-            string TargetIDBeingProcessed = string.Empty;
+            string TargetNameBeingProcessed = string.Empty;
 
 
 
@@ -190,12 +189,12 @@ namespace OEMAdapter.Library
             {
 
                 // The target name is both the DNSFullName and the key for property lookups.
-                TargetIDBeingProcessed = (string)dr["TargetName"];
+                TargetNameBeingProcessed = (string)dr["TargetName"];
 
                 // Values are concatenated without XML escaping, so a quote or ampersand in a value
                 // breaks the document.
-                sb.Append("<Device DeviceName=\"" + GetHostName(dr) + "\" NTDomainName=\"" + GetProperty(TargetIDBeingProcessed, "DOMAIN") + "\" DNSFullName=\"" + TargetIDBeingProcessed + "\" IPAddress=\"" + GetProperty(TargetIDBeingProcessed, "IP_address") + "\" PhysicalAddress=\"\" WindowsType=\"\" WindowsVersionMajor=\"\" WindowsVersionMinor=\"\" LastDataSourceName=\"\" LastDataSourceType=\"\" DeviceRole=\"\" CanAdminister=\"\">");
-                sb.Append("<KnownService Vendor=\"Oracle\" Name=\"LISTENER\" Version=\"" + GetProperty(TargetIDBeingProcessed, "Version") + "\" Type=\"Oracle Listener\" Description=\"Discovered via port scan\">");
+                sb.Append("<Device DeviceName=\"" + GetHostName(dr) + "\" NTDomainName=\"" + GetProperty(TargetNameBeingProcessed, "DOMAIN") + "\" DNSFullName=\"" + TargetNameBeingProcessed + "\" IPAddress=\"" + GetProperty(TargetNameBeingProcessed, "IP_address") + "\" PhysicalAddress=\"\" WindowsType=\"\" WindowsVersionMajor=\"\" WindowsVersionMinor=\"\" LastDataSourceName=\"\" LastDataSourceType=\"\" DeviceRole=\"\" CanAdminister=\"\">");
+                sb.Append("<KnownService Vendor=\"Oracle\" Name=\"LISTENER\" Version=\"" + GetProperty(TargetNameBeingProcessed, "Version") + "\" Type=\"Oracle Listener\" Description=\"Discovered via port scan\">");
                 sb.Append("<Address Name=\"TCP with Port\">");
                 sb.Append("<Property Value=\"TCP\" Name=\"Protocol\"/>");
                 sb.Append("<Property Value=\"" + GetPort(dr) + "\" Name=\"Port\"/>");
@@ -249,13 +248,13 @@ namespace OEMAdapter.Library
 
         private string GetServiceName(DataRow dr)
         {
-            string port = string.Empty;
+            string targetType = string.Empty;
             string svcName = string.Empty;
 
-            port = GetFieldValue(dr, "Type", "");
+            targetType = GetFieldValue(dr, "Type", "");
 
             // RAC databases never fall back to SID; the result may be empty.
-            if (port == "rac_database")
+            if (targetType == "rac_database")
             {
                 svcName = GetFieldValue(dr, "ServiceName", "");
             }else{
