@@ -9,7 +9,6 @@ using System.Xml;
 using Welrotec.Compliance.Importer.DDMIAgent.Infos;
 using Welrotec.Compliance.Importer.DDMIAgent.Logic;
 using Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders;
-using Welrotec.Compliance.Importer.DDMIAgent.Logic.XMlReaders;
 using Welrotec.Compliance.Importer.DDMIAgent.Properties;
 
 namespace Welrotec.Compliance.Importer.DDMIAgent

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
-using Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders;
 
-namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMlReaders
+namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
 {
     /// <summary>
     /// Streams installed-package elements as rows of four columns: name, version, publisher and
