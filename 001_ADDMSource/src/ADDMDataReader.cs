@@ -410,8 +410,7 @@ namespace ADDMSource
                 var dateFormat = "ddd MMM d HH:mm:ss yyyy";
                 if (s.Length > 8 && s[8] == ' ')
                     s = s.Remove(8, 1);
-                DateTime dt = DateTime.ParseExact(s, dateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
-                return (object)dt;
+                return DateTime.ParseExact(s, dateFormat, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
             }
 
             /// Ordinal is the column number indexed from zero.

@@ -69,8 +69,7 @@ namespace ADDMSource
             if (str == null) throw new ArgumentNullException("str cannot be null in ConvertStreamToString");
             // currently the only supported encoding is utf-8. * may be encountered in requests because of a wildcard character, but we shouldnt encounter that in xml
             byte[] bytes = System.Text.Encoding.UTF8.GetBytes(str);
-            var ms = new MemoryStream(bytes);
-            return ms;
+            return new MemoryStream(bytes);
         }
 
         public string ConvertStreamToStringFromCurrentPosition(Stream stream)
@@ -160,7 +159,7 @@ namespace ADDMSource
 				DbCommand command = p_Connection.CreateCommand();
 				command.CommandType = CommandType.Text;
 				command.CommandText = String.Format("TRUNCATE TABLE {0}", QuoteTableName(p_TableName));
-				int rows = command.ExecuteNonQuery();
+				command.ExecuteNonQuery();
 
 				Logger.LogMessage(MessageType.Informational, ADDMSource.Properties.Resources.LogMsgDatabaseRemoveComplete, p_TableName);
 			}

@@ -267,8 +267,7 @@ namespace ADDMSource
             {
                 // This returns the first match in document order at any depth. First throws when
                 // nothing matches, and that is turned into null.
-                XElement el = doc.Descendants().Where(x => x.Name == element).First();
-                return el;
+                return doc.Descendants().Where(x => x.Name == element).First();
             }
             catch
             {
