@@ -58,10 +58,10 @@ namespace Welrotec.Compliance.Importer.DDMIAgent
 					Stopwatch watch = new Stopwatch();
 
 					// Set up the import tables.
-					var getFileEvidenceCommand = new SqlCommand(Resources.ImportSetup, connection);
+					var importSetupCommand = new SqlCommand(Resources.ImportSetup, connection);
 					// Must run before both bulk copies, which write into the #FileInfo and
 					// #StagedInstallerEvidence tables on this same connection.
-					getFileEvidenceCommand.ExecuteNonQuery();
+					importSetupCommand.ExecuteNonQuery();
 
 
 					// We do the FileInfo and InstallerFileInfo sections separately as that gives us the potential to
@@ -173,10 +173,10 @@ namespace Welrotec.Compliance.Importer.DDMIAgent
 
 
 					// Clean up the staging tables.
-					var getCurrentDeviceCommand = new SqlCommand(Resources.ImportTearDown, connection);
+					var importTearDownCommand = new SqlCommand(Resources.ImportTearDown, connection);
 					// Skipped when an earlier step throws. The connection is closed anyway, which
 					// drops the session's # tables.
-					getCurrentDeviceCommand.ExecuteNonQuery();
+					importTearDownCommand.ExecuteNonQuery();
 				}
 				catch (Exception ex)
 				{

@@ -58,9 +58,9 @@ namespace Welrotec.Compliance.Importer.DDMIAgent
 				try
 				{
 					// Create all threads.
-					var sourceProcessor = new InventorySource(options.SourceInventoryFolder, infos);
+					var inventorySource = new InventorySource(options.SourceInventoryFolder, infos);
 					var processingThreads = new InventoryProcessorThread[options.Threads];
-					for (int index = 0; index < options.Threads; index++) { processingThreads[index] = new InventoryProcessorThread(sourceProcessor, options.DatabaseConnectionString, options.TimeOut); }
+					for (int index = 0; index < options.Threads; index++) { processingThreads[index] = new InventoryProcessorThread(inventorySource, options.DatabaseConnectionString, options.TimeOut); }
 
 					Logger.LogMessage(MessageType.Informational, "Beginning import of inventories in " + options.SourceInventoryFolder);
 

@@ -11,7 +11,7 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic
 		/// <summary>
 		/// Defines the source of unprocessed inventories.
 		/// </summary>
-		private InventorySource m_InventoryProcessor;
+		private InventorySource m_InventorySource;
 
 		/// <summary>
 		/// Transports data from XSF into the target database.
@@ -26,12 +26,12 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic
 		/// <summary>
 		/// Creates a new instance of <see cref="InventoryProcessorThread"/>
 		/// </summary>
-		/// <param name="p_InventoryProcessor">Defines the source of unprocessed inventories.</param>
+		/// <param name="p_InventorySource">Defines the source of unprocessed inventories.</param>
 		/// <param name="p_ConnectionString">Defines the target of transported data.</param>
 		/// <param name="p_Timeout">Timeout for SQL command execution.</param>
-		public InventoryProcessorThread(InventorySource p_InventoryProcessor, string p_ConnectionString, int p_Timeout)
+		public InventoryProcessorThread(InventorySource p_InventorySource, string p_ConnectionString, int p_Timeout)
 		{
-			m_InventoryProcessor = p_InventoryProcessor;
+			m_InventorySource = p_InventorySource;
 			m_DataTransport = new DataTransport(p_ConnectionString, p_Timeout);
 		}
 
@@ -51,13 +51,13 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic
 		/// </summary>
 		private void Process()
 		{
-			var fileInfo = m_InventoryProcessor.GetNextInventoryFile();
+			var fileInfo = m_InventorySource.GetNextInventoryFile();
 
 			while (fileInfo != null)
 			{
 				m_DataTransport.ImportInventory(fileInfo);
 
-				fileInfo = m_InventoryProcessor.GetNextInventoryFile();
+				fileInfo = m_InventorySource.GetNextInventoryFile();
 			}
 		}
 	}

@@ -79,9 +79,9 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
                 return false;
             }
 
-            foreach (var FileName in m_ValidFileNameFilter)
+            foreach (var extension in m_ValidFileNameFilter)
             {
-                if (p_FileName.EndsWith(FileName, StringComparison.InvariantCultureIgnoreCase))
+                if (p_FileName.EndsWith(extension, StringComparison.InvariantCultureIgnoreCase))
                 {
                     return true;
                 }

@@ -125,14 +125,14 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
 
                         return StringHelper.TrimAndTruncate(name, 256);
                     case 1: //version
-                        string fullVersion = XMLHelper.GetChildElementValue(element, "hwOSInstalledAppRelease");
+                        string release = XMLHelper.GetChildElementValue(element, "hwOSInstalledAppRelease");
                         // A release is appended to the version, e.g. version "2.1" with release
                         // "5.el7" gives "2.1-5.el7". Without a release only the version is
                         // returned.
-                        if (!String.IsNullOrEmpty(fullVersion))
+                        if (!String.IsNullOrEmpty(release))
                         {
 
-                            return StringHelper.TrimAndTruncate(XMLHelper.GetChildElementValue(element, "hwOSInstalledAppVersion") + "-" + fullVersion, 72);
+                            return StringHelper.TrimAndTruncate(XMLHelper.GetChildElementValue(element, "hwOSInstalledAppVersion") + "-" + release, 72);
                         }
                         else
                         {
