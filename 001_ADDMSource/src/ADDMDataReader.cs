@@ -39,14 +39,14 @@ namespace ADDMSource
         public static string ADDMServerVersion(string protocol, string server, string username, string password, int timeout, bool httpsCheckServerCertificate)
         {
             string serverVersion = "";
-            using (var r = new ADDMDataReader(protocol, server, username, password, timeout, "LOOKUP VERSION", httpsCheckServerCertificate))
+            using (var reader = new ADDMDataReader(protocol, server, username, password, timeout, "LOOKUP VERSION", httpsCheckServerCertificate))
             {
-                if (r.Read())
+                if (reader.Read())
                 {
                     try
                     {
-                        serverVersion = r["Version"].ToString();
-                        serverVersion += "." + r["Release"].ToString();
+                        serverVersion = reader["Version"].ToString();
+                        serverVersion += "." + reader["Release"].ToString();
                     }
                     catch
                     {
@@ -145,8 +145,8 @@ namespace ADDMSource
             _indexedColumns = metaColumns.OrderBy(m => m.Ordinal).ToArray();
 
             _namedColumns = new Dictionary<string, MetaColumn>();
-            foreach (var col2 in _indexedColumns)
-                _namedColumns[col2.Name] = col2;
+            foreach (var metaColumn in _indexedColumns)
+                _namedColumns[metaColumn.Name] = metaColumn;
         }
 
         private void CheckOrdinal(int ordinal)

@@ -22,7 +22,7 @@ namespace ADDMSource
             //make sure we are at the beginning of the stream
              stream.Seek(0L, System.IO.SeekOrigin.Begin);
 
-             byte gtEntity = Convert.ToByte('<');
+             byte markupStart = Convert.ToByte('<');
              // This wrapper is left undisposed on purpose, because disposing a BufferedStream also
              // closes the stream it wraps, and that stream is returned to the caller.
              BufferedStream bufferedStream = new BufferedStream(stream);
@@ -36,7 +36,7 @@ namespace ADDMSource
                      Logger.LogMessage(MessageType.Error, "Detected bad xml in response, unable to fix it.");
                      throw new UnrepairableXmlException("Detected invalid response xml, but repair attempt failed.");
                  }
-             } while (intRead != gtEntity);
+             } while (intRead != markupStart);
 
              // put us at the start of the stream. If I reset to 0, I will lose the <?xml version="1.0" encoding="utf-8"?>
              stream.Seek(bufferedStream.Position == 0L ? 0L : bufferedStream.Position - 1L, SeekOrigin.Begin);

@@ -149,12 +149,12 @@ namespace ADDMSource
                 }
                 else if (arg == "-k" && i + 1 < args.Count())
                 {
-                    bool b;
+                    bool importSoftwareKey;
                     // A value that is not "true" or "false" is skipped, and ImportSoftwareKey
                     // keeps its earlier value.
-                    if (bool.TryParse(args[++i], out b))
+                    if (bool.TryParse(args[++i], out importSoftwareKey))
                     {
-                        settings.ImportSoftwareKey = b;
+                        settings.ImportSoftwareKey = importSoftwareKey;
                     }
                 }
 
@@ -222,10 +222,10 @@ namespace ADDMSource
                 mappings = new List<SettingsMapping>();
 
                 // Mapping elements are collected from anywhere in the document, in document order.
-                var mInXml = from p in xml.Descendants() where p.Name == "mapping" select p;
-                foreach (var m in mInXml)
+                var mappingElements = from p in xml.Descendants() where p.Name == "mapping" select p;
+                foreach (var mappingElement in mappingElements)
                 {
-                    mappings.Add(new SettingsMapping(m));
+                    mappings.Add(new SettingsMapping(mappingElement));
                 }
 
                 // This runs before the database check, so if both sections are missing the method
