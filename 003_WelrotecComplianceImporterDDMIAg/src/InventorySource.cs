@@ -50,8 +50,7 @@ namespace Welrotec.Compliance.Importer.DDMIAgent
 			{
 				// Call MoveNext(). If false, return null.
 				if (!m_InventoryEnumerator.MoveNext()) { return null; }
-				FileInfo nextFileInfo = m_InventoryEnumerator.Current;
-				return nextFileInfo;
+				return m_InventoryEnumerator.Current;
 			}
 		}
 
@@ -61,10 +60,8 @@ namespace Welrotec.Compliance.Importer.DDMIAgent
 		/// <returns>All FileInfo objects needing processing.</returns>
 		private IEnumerable<FileInfo> EnumerateInventoryFileInfos(List<InventoryImportDateInfo> p_InventoryImportDateInfos)
 		{
-			var inventories = Directory.GetFiles(m_SourceDirectory);
-			foreach (string path in inventories)
+			foreach (string path in Directory.GetFiles(m_SourceDirectory))
 			{
-				FileInfo fileInfo = null;
 				var currentFileInfo = new FileInfo(path);
 				if (".XSF".Equals(currentFileInfo.Extension, StringComparison.InvariantCultureIgnoreCase))
 				{
@@ -80,8 +77,7 @@ namespace Welrotec.Compliance.Importer.DDMIAgent
 					if (currentDateInfo == null || currentDateInfo.InventoryfileDate < currentFileInfo.LastWriteTime)
 					{
 						Logger.LogMessage(MessageType.Informational, "Processing " + path);
-						fileInfo = currentFileInfo;
-						yield return fileInfo;
+						yield return currentFileInfo;
 					}
 					else
 					{

@@ -397,37 +397,26 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
                         // Version details come from verinfo children matched by their name
                         // attribute. When no match exists, the value is whatever TrimAndTruncate
                         // returns for null.
-                        var verVal = XMLHelper.GetChildElementValueByName(element, "File Version");
-
-
-                        return StringHelper.TrimAndTruncate(verVal, 100);
+                        return StringHelper.TrimAndTruncate(XMLHelper.GetChildElementValueByName(element, "File Version"), 100);
                     }
 
                 case 4: // Product Version
                     {
-                        var verVal = XMLHelper.GetChildElementValueByName(element, "Product Version");
-
-                        return StringHelper.TrimAndTruncate(verVal, 100);
+                        return StringHelper.TrimAndTruncate(XMLHelper.GetChildElementValueByName(element, "Product Version"), 100);
                     }
                 case 5: // Product Name
                     {
-                        var verVal = XMLHelper.GetChildElementValueByName(element, "Product Name");
-
-                        return StringHelper.TrimAndTruncate(verVal, 100);
+                        return StringHelper.TrimAndTruncate(XMLHelper.GetChildElementValueByName(element, "Product Name"), 100);
                     }
 
                 case 6: // Company Name
                     {
-                        var verVal = XMLHelper.GetChildElementValueByName(element, "Company Name");
-
-                        return StringHelper.TrimAndTruncate(verVal, 100);
+                        return StringHelper.TrimAndTruncate(XMLHelper.GetChildElementValueByName(element, "Company Name"), 100);
                     }
 
                 case 7: // File Description
                     {
-                        var verVal = XMLHelper.GetChildElementValueByName(element, "File Description");
-
-                        return StringHelper.TrimAndTruncate(verVal, 100);
+                        return StringHelper.TrimAndTruncate(XMLHelper.GetChildElementValueByName(element, "File Description"), 100);
                     }
                 default:
                     throw new InvalidOperationException("Column count mismatch.");

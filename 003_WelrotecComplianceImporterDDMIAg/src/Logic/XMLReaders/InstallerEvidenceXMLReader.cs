@@ -35,9 +35,7 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
                     {
                         // ReadFrom consumes the whole element and leaves the reader on the next
                         // node, so that node is examined next without another Read.
-                        XElement element = XNode.ReadFrom(m_xmlReader) as XElement;
-
-                        yield return element;
+                        yield return XNode.ReadFrom(m_xmlReader) as XElement;
                         continue;
                     }
                     m_xmlReader.Read();
@@ -140,8 +138,7 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
                             return StringHelper.TrimAndTruncate(XMLHelper.GetChildElementValue(element, "hwOSInstalledAppVersion"), 72);
                         }
                     case 2: //publisher
-                        string value = XMLHelper.GetChildElementValue(element, "hwOSInstalledAppPublisher");
-                        return StringHelper.TrimAndTruncate(value, 200);
+                        return StringHelper.TrimAndTruncate(XMLHelper.GetChildElementValue(element, "hwOSInstalledAppPublisher"), 200);
                     case 3: //type
                         string pkgTypeValue = XMLHelper.GetChildElementValue(element, "hwOSInstalledAppPackageType");
                         // On Windows the type is always MSI, whatever package type the XML
@@ -217,8 +214,7 @@ namespace Welrotec.Compliance.Importer.DDMIAgent.Logic.XMLReaders
             else
             {
                 // Any element other than these two kinds is rejected with an exception.
-                string name = element.Name?.ToString();
-                throw new Exception("Unknown Element Name " + name);
+                throw new Exception("Unknown Element Name " + element.Name?.ToString());
             }
         }
 
