@@ -29,9 +29,9 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 			m_SB.Append("GO\n\n");
 		}
 
-		private void USE(String table)
+		private void USE(String database)
 		{
-			m_SB.AppendFormat("USE {0}\n", table);
+			m_SB.AppendFormat("USE {0}\n", database);
 			GO();
 		}
 

@@ -166,23 +166,23 @@ namespace Welrotec.Importer.Staging.HPuCMDB
                         if (index + 1 < p_Args.Count())
                         {
                             string serverparam = p_Args[++index];
-                            // screen > 0 rejects a leading "://", so the protocol is only replaced
+                            // separator > 0 rejects a leading "://", so the protocol is only replaced
                             // when some text comes before it.
-                            int screen = serverparam.IndexOf("://");
-                            if (screen > 0)
+                            int separator = serverparam.IndexOf("://");
+                            if (separator > 0)
                             {
-                                p_Settings.Server.Protocol = serverparam.Substring(0, screen);
-                                serverparam = serverparam.Substring(screen + 3).TrimEnd('/').TrimStart('/');
+                                p_Settings.Server.Protocol = serverparam.Substring(0, separator);
+                                serverparam = serverparam.Substring(separator + 3).TrimEnd('/').TrimStart('/');
                             }
                             else
                             {
                                 serverparam = serverparam.TrimEnd('/').TrimStart('/');
                             }
-                            screen = serverparam.IndexOf(":");
-                            if (screen > 0)
+                            separator = serverparam.IndexOf(":");
+                            if (separator > 0)
                             {
-                                p_Settings.Server.Port = Int32.Parse(serverparam.Substring(screen + 1));
-                                serverparam = serverparam.Substring(0, screen);
+                                p_Settings.Server.Port = Int32.Parse(serverparam.Substring(separator + 1));
+                                serverparam = serverparam.Substring(0, separator);
                             }
                             p_Settings.Server.Address = serverparam;
                         }

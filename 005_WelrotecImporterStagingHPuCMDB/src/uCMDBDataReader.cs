@@ -327,9 +327,9 @@ namespace Welrotec.Importer.Staging.HPuCMDB
                 {
                     if (node.label == m_Label && node.relations != null)
                     {
-                        foreach (var aci in node.relations)
+                        foreach (var relation in node.relations)
                         {
-                            m_DataRows.Add(new RowValue(aci, m_NamedColumns));
+                            m_DataRows.Add(new RowValue(relation, m_NamedColumns));
                         }
                     }
                 }

@@ -23,7 +23,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
             UriBuilder tURIQueryResultCount = new UriBuilder(p_Protocol, p_Server, p_Port, "jmx-console/HtmlAdaptor", string.Format("?action=invokeOpByName&name=UCMDB%3Aservice%3DTQL+Services&methodName=retrieveTqlResultCount&arg0=1&arg1={0}&arg2=True", p_Mapping.Query));
             System.Net.Security.RemoteCertificateValidationCallback tCertificateCallback = null;
             if (p_HTTPSCheckServerCertificate == false) {
-                tCertificateCallback = delegate (object e, System.Security.Cryptography.X509Certificates.X509Certificate m, System.Security.Cryptography.X509Certificates.X509Chain p, System.Net.Security.SslPolicyErrors s) { return true; };
+                tCertificateCallback = delegate (object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors) { return true; };
             }
             // conversion of URI to httpWebRequest
             HttpWebRequest tWebRequestQueryResultCount = (HttpWebRequest)WebRequest.Create(tURIQueryResultCount.Uri);
@@ -73,23 +73,23 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
             UriBuilder tUriConnect = new UriBuilder(p_Protocol, p_Server, p_Port, "/ucmdb-api/connect", "");
             System.Net.Security.RemoteCertificateValidationCallback tCertificateCallback = null;
             if (p_HTTPSCheckServerCertificate == false) {
-                tCertificateCallback = delegate (object e, System.Security.Cryptography.X509Certificates.X509Certificate m, System.Security.Cryptography.X509Certificates.X509Chain p, System.Net.Security.SslPolicyErrors s) { return true; };
+                tCertificateCallback = delegate (object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors) { return true; };
             }
             // conversion of URI to httpWebRequest
-            HttpWebRequest tWebRequestQueryResultCount = (HttpWebRequest)WebRequest.Create(tUriConnect.Uri);
-            tWebRequestQueryResultCount.Credentials = tCredentials;
-            tWebRequestQueryResultCount.ServerCertificateValidationCallback = tCertificateCallback;
-            tWebRequestQueryResultCount.Method = "GET";
-            tWebRequestQueryResultCount.Accept = "text/xml";
-            tWebRequestQueryResultCount.KeepAlive = false; // disabling keep alive to avoid errors for consecutive connections
-            tWebRequestQueryResultCount.Timeout = p_Timeout * 1000;
-            tWebRequestQueryResultCount.UserAgent = "HPuCMDBStage";
-            HttpWebResponse tWebResponseQueryResultCount = (HttpWebResponse)tWebRequestQueryResultCount.GetResponse();
-            System.IO.Stream tResponseStream = tWebResponseQueryResultCount.GetResponseStream();
+            HttpWebRequest tWebRequestConnect = (HttpWebRequest)WebRequest.Create(tUriConnect.Uri);
+            tWebRequestConnect.Credentials = tCredentials;
+            tWebRequestConnect.ServerCertificateValidationCallback = tCertificateCallback;
+            tWebRequestConnect.Method = "GET";
+            tWebRequestConnect.Accept = "text/xml";
+            tWebRequestConnect.KeepAlive = false; // disabling keep alive to avoid errors for consecutive connections
+            tWebRequestConnect.Timeout = p_Timeout * 1000;
+            tWebRequestConnect.UserAgent = "HPuCMDBStage";
+            HttpWebResponse tWebResponseConnect = (HttpWebResponse)tWebRequestConnect.GetResponse();
+            System.IO.Stream tResponseStream = tWebResponseConnect.GetResponseStream();
             System.IO.TextReader streamReader = new System.IO.StreamReader(tResponseStream);
             // Read the content of streamReader.
             string tReturnedString = streamReader.ReadToEnd();
-            tWebResponseQueryResultCount.Close();
+            tWebResponseConnect.Close();
             tServerVersion = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("ServerVersion=(?<inbetween>.+?).$"), System.Text.RegularExpressions.RegexOptions.Multiline).Groups["inbetween"].Value;
             tBuildNumber = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("BuildNumber=(?<inbetween>.+?).$"), System.Text.RegularExpressions.RegexOptions.Multiline).Groups["inbetween"].Value;
             return String.Format("{0}.{1}", tServerVersion, tBuildNumber);
