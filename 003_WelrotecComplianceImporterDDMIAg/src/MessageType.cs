@@ -1,5 +1,3 @@
-using Welrotec.Compliance.Importer.DDMIAgent;
-
 namespace Welrotec.Compliance.Importer.DDMIAgent
 {
     /// <summary>
