@@ -273,12 +273,10 @@ namespace Welrotec.Importer.Staging.HPuCMDB
         {
             try
             {
-                XElement element = (
+                return (
                     from el in p_Doc.Descendants()
                     where el.Name == p_ElementName
                     select el).First();
-
-                return element;
             }
             catch
             {

@@ -62,7 +62,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 				Path = Settings.GetStringAttribute(p_Node, "path", ".");
 				// The method name is matched after upper-casing. An unknown name makes Enum.Parse
 				// throw an ArgumentException.
-				Method = (Methods)Enum.Parse(typeof(Methods), Settings.GetStringAttribute(p_Node, "method", "stream").ToString().ToUpper());
+				Method = (Methods)Enum.Parse(typeof(Methods), Settings.GetStringAttribute(p_Node, "method", "stream").ToUpper());
 			}
 		}
 

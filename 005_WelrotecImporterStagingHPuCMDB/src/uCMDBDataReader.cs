@@ -118,8 +118,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
                     }
                     else
                     {
-                        var ourType = column.DataType.ToString();
-                        switch (ourType)
+                        switch (column.DataType.ToString())
                         {
                             case "System.String":
                                 if (l_StrProps.ContainsKey(column.SrcName))

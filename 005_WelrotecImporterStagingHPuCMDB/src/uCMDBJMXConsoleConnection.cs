@@ -90,8 +90,8 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
             // Read the content of streamReader.
             string tReturnedString = streamReader.ReadToEnd();
             tWebResponseConnect.Close();
-            tServerVersion = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("ServerVersion=(?<inbetween>.+?).$"), System.Text.RegularExpressions.RegexOptions.Multiline).Groups["inbetween"].Value;
-            tBuildNumber = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("BuildNumber=(?<inbetween>.+?).$"), System.Text.RegularExpressions.RegexOptions.Multiline).Groups["inbetween"].Value;
+            tServerVersion = System.Text.RegularExpressions.Regex.Match(tReturnedString, "ServerVersion=(?<inbetween>.+?).$", System.Text.RegularExpressions.RegexOptions.Multiline).Groups["inbetween"].Value;
+            tBuildNumber = System.Text.RegularExpressions.Regex.Match(tReturnedString, "BuildNumber=(?<inbetween>.+?).$", System.Text.RegularExpressions.RegexOptions.Multiline).Groups["inbetween"].Value;
             return String.Format("{0}.{1}", tServerVersion, tBuildNumber);
         }
     }

@@ -78,7 +78,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 
 				// now delete
 				ts_Command.CommandText = string.Format("TRUNCATE TABLE {0}", p_TableName);
-				int ts_Count = ts_Command.ExecuteNonQuery();
+				ts_Command.ExecuteNonQuery();
 				Logger.LogMessage(MessageType.Informational, Resources.LogMsgDatabaseRemoveComplete, p_TableName);
 			}
 			catch (Exception ex)
@@ -324,9 +324,6 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 		// ============================================== MAIN =============================================
 		public static int Main(string[] p_Args)
 		{
-			// setup the start time
-			DateTime ts_StartTime = DateTime.Now;
-
 			// for uCMDB
 			Settings ts_Settings = null;
 			string uCMDBVersion = "10.10";

@@ -19,8 +19,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
 
         public uCMDBWebAPIConnection(SettingsServer p_Server)
         {
-            Assembly tAssembly = Assembly.GetExecutingAssembly();
-            string ProductName = tAssembly.GetName().Name;
+            string ProductName = Assembly.GetExecutingAssembly().GetName().Name;
             if (p_Server.HttpsCheckServerCertificate == false)
             {
                 System.Net.ServicePointManager.ServerCertificateValidationCallback =
@@ -60,8 +59,8 @@ namespace Welrotec.Importer.Staging.HPuCMDB
             // Read the content of streamReader.
             string tReturnedString = streamReader.ReadToEnd();
             tWebResponseConnect.Close();
-            tServerVersion = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("ServerVersion=(?<inbetween>.+?).$"), RegexOptions.Multiline).Groups["inbetween"].Value;
-            tBuildNumber = System.Text.RegularExpressions.Regex.Match(tReturnedString, string.Format("BuildNumber=(?<inbetween>.+?).$"), RegexOptions.Multiline).Groups["inbetween"].Value;
+            tServerVersion = System.Text.RegularExpressions.Regex.Match(tReturnedString, "ServerVersion=(?<inbetween>.+?).$", RegexOptions.Multiline).Groups["inbetween"].Value;
+            tBuildNumber = System.Text.RegularExpressions.Regex.Match(tReturnedString, "BuildNumber=(?<inbetween>.+?).$", RegexOptions.Multiline).Groups["inbetween"].Value;
             return string.Format("{0}.{1}", tServerVersion, tBuildNumber);
         }
 
