@@ -23,13 +23,13 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
         /// called only via MethodInfo. A renamed type or method makes this static initialiser fail
         /// on first use of the class.
         /// </summary>
-        static Type method = currAssembly.GetType("Welrotec.Compliance.Importer.XenAppAgent.DataProviders.CitrixReflectionFunctions");
-        static Type method1 = currAssembly.GetType("Welrotec.Compliance.Importer.XenAppAgent.DataProviders.CitrixCommands");
+        static Type reflectionFunctionsType = currAssembly.GetType("Welrotec.Compliance.Importer.XenAppAgent.DataProviders.CitrixReflectionFunctions");
+        static Type citrixCommandsType = currAssembly.GetType("Welrotec.Compliance.Importer.XenAppAgent.DataProviders.CitrixCommands");
 
-        public static MethodInfo staticMethodInfoGetXenAppApplicationGroups = method1.GetMethod("GetXenAppApplicationGroups");
-        public static MethodInfo staticMethodInfoAddServersForAppGroups = method.GetMethod("AddServersForAppGroups");
-        public static MethodInfo staticMethodInfoGetUsersFromReflection = method.GetMethod("GetUsersFromReflection");
-        public static MethodInfo staticMethodInfoGetApplicationGroupUsersFromReflection = method.GetMethod("GetApplicationGroupUsers");
+        public static MethodInfo staticMethodInfoGetXenAppApplicationGroups = citrixCommandsType.GetMethod("GetXenAppApplicationGroups");
+        public static MethodInfo staticMethodInfoAddServersForAppGroups = reflectionFunctionsType.GetMethod("AddServersForAppGroups");
+        public static MethodInfo staticMethodInfoGetUsersFromReflection = reflectionFunctionsType.GetMethod("GetUsersFromReflection");
+        public static MethodInfo staticMethodInfoGetApplicationGroupUsersFromReflection = reflectionFunctionsType.GetMethod("GetApplicationGroupUsers");
 
         public List<AclApplication> GetAclApplications()
         {
@@ -373,7 +373,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                 {
                     case MachineInternalState.TurnedOff:
                     {
-                        if (!IsPowerOnSupporterd(machine))
+                        if (!IsPowerOnSupported(machine))
                         {
                             desktopGroups.RemoveAt(i);
                             --i;
@@ -507,18 +507,18 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
         private static void ResolveRegValues(string MachineIPAddress, Dictionary<string, string> regValue, Dictionary<string, RegistryValue> commonRegPaths)
         {
             // Resolve registry values
-            foreach (var k in commonRegPaths.Keys)
+            foreach (var variableName in commonRegPaths.Keys)
             {
-                string temp;
+                string existingValue;
                 // Skip names already resolved for this machine. Each missing name opens its own
                 // remote HKLM connection.
-                if (!regValue.TryGetValue(k, out temp))
+                if (!regValue.TryGetValue(variableName, out existingValue))
                 {
                     // The 64-bit view is used so that the ProgramFilesDir values are the native
                     // ones rather than the redirected 32-bit view.
                     using (var remoteHklm = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, MachineIPAddress, RegistryView.Registry64))
                     {
-                        QueryRegistry(MachineIPAddress, regValue, commonRegPaths, k, remoteHklm);
+                        QueryRegistry(MachineIPAddress, regValue, commonRegPaths, variableName, remoteHklm);
                     }
                 }
             }
@@ -529,35 +529,35 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
         /// <param name="MachineIPAddress">IP Address of the Remote Machine</param>
         /// <param name="regValue">Dictionary implementation to save and check if information is already present in Registry</param>
         /// <param name="commonRegPaths">Registry paths to fetch</param>
-        /// <param name="keys">the current value in CommonRegPaths which is being queried</param>
+        /// <param name="variableName">the current value in CommonRegPaths which is being queried</param>
         /// <param name="remoteHklm">Registry Key to do the query on</param>
-        private static void QueryRegistry(string MachineIPAddress, Dictionary<string, string> regValue, Dictionary<string, RegistryValue> commonRegPaths, string keys, RegistryKey remoteHklm)
+        private static void QueryRegistry(string MachineIPAddress, Dictionary<string, string> regValue, Dictionary<string, RegistryValue> commonRegPaths, string variableName, RegistryKey remoteHklm)
         {
-            using (var requestedKey = remoteHklm.OpenSubKey(commonRegPaths[keys].KeyName, /*writable:*/ false))
+            using (var requestedKey = remoteHklm.OpenSubKey(commonRegPaths[variableName].KeyName, /*writable:*/ false))
             {
                 if (requestedKey != null)
                 {
                     // Entries without a value name: fetch all ValueNames of that key
-                    if (String.IsNullOrEmpty(commonRegPaths[keys].ValueName))
+                    if (String.IsNullOrEmpty(commonRegPaths[variableName].ValueName))
                     {
                         foreach (var ValueName in requestedKey.GetValueNames())
                         {
-                            string tempvalue;
+                            string existingValue;
                             // The lookup uses the name as stored in the registry, but the store
                             // uses lower case. A mixed-case name is therefore not found by this
                             // check and gets overwritten.
-                            if (!regValue.TryGetValue(ValueName, out tempvalue))
+                            if (!regValue.TryGetValue(ValueName, out existingValue))
                             {
                                 // "DoesNotExist" is the default returned when the value is absent.
                                 // The cast throws if the value is not a string, for example a
                                 // DWORD.
-                                var tempValue = (string)requestedKey.GetValue(ValueName, "DoesNotExist");
-                                Logger.LogMessage(MessageType.Informational, "The key {0} on machine {1} =  {2}", ValueName.ToLower(), MachineIPAddress, tempValue);
-                                if (tempValue != "DoesNotExist")
+                                var registryValue = (string)requestedKey.GetValue(ValueName, "DoesNotExist");
+                                Logger.LogMessage(MessageType.Informational, "The key {0} on machine {1} =  {2}", ValueName.ToLower(), MachineIPAddress, registryValue);
+                                if (registryValue != "DoesNotExist")
                                 {
                                     // Environment variable names are stored in lower case to match
                                     // the lower-cased lookup in ResolveVariable.
-                                    regValue[ValueName.ToLower()] = tempValue;
+                                    regValue[ValueName.ToLower()] = registryValue;
                                 };
                             }
                         }
@@ -565,20 +565,20 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                     // This will be called for keys (Values to be fetched) which have a Value name instead of the empty value
                     else
                     {
-                        var tempValue = (string)requestedKey.GetValue(commonRegPaths[keys].ValueName, "DoesNotExist");
-                        Logger.LogMessage(MessageType.Informational, "The value of {0} on machine {1} = {2}", keys, MachineIPAddress, tempValue);
+                        var registryValue = (string)requestedKey.GetValue(commonRegPaths[variableName].ValueName, "DoesNotExist");
+                        Logger.LogMessage(MessageType.Informational, "The value of {0} on machine {1} = {2}", variableName, MachineIPAddress, registryValue);
 
-                        if (tempValue != "DoesNotExist")
+                        if (registryValue != "DoesNotExist")
                         {
-                            if (commonRegPaths[keys].GetPathRoot)
+                            if (commonRegPaths[variableName].GetPathRoot)
                             {
                                 // Keeps only the drive, for example "C:\Windows" gives "C:\" and
                                 // then "C:". This serves SystemDrive and HomeDrive.
-                                regValue[keys.ToLower()] = Path.GetPathRoot(tempValue).Replace("\\", "");
+                                regValue[variableName.ToLower()] = Path.GetPathRoot(registryValue).Replace("\\", "");
                             }
                             else
                             {
-                                regValue[keys.ToLower()] = tempValue;
+                                regValue[variableName.ToLower()] = registryValue;
                             }
                         }
                     }
@@ -779,9 +779,9 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                     DeliveryGroupUsersIndexed.TryGetValue(allDesktopGroup.Where(x => x.Uid == dg).FirstOrDefault().UUID, out indivDGUsersList);
                     if (indivDGUsersList.Count() != 0)
                     {
-                        foreach(var AclUser in indivDGUsersList)
+                        foreach(var user in indivDGUsersList)
                         {
-                            userslist.Add(AclUser);
+                            userslist.Add(user);
                         }
                     }
                 }
@@ -857,7 +857,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
         private bool PowerOnDesktop(Citrix.Broker.Admin.SDK.Desktop desktop, string adminAddress)
         {
             var machine = CitrixCommands.GetMachineByUid(desktop.MachineUid, adminAddress);
-            if (machine == null || !IsPowerOnSupporterd(machine))
+            if (machine == null || !IsPowerOnSupported(machine))
             {
                 Logger.LogMessage(MessageType.Warning, "{0} doesn't support power on command. Please turn on the machine manually to get XenApp application details.", desktop.MachineName);
                 return false;
@@ -870,7 +870,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
             }
         }
 
-        private static bool IsPowerOnSupporterd(Citrix.Broker.Admin.SDK.Machine machine)
+        private static bool IsPowerOnSupported(Citrix.Broker.Admin.SDK.Machine machine)
         {
             // Supported actions are compared as strings against the enum name "TurnOn".
             if (machine.SupportedPowerActions.Contains(Citrix.Broker.Admin.SDK.PowerManagementAction.TurnOn.ToString()))
