@@ -690,9 +690,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
         /// </summary>
         public System.Collections.ObjectModel.Collection<T> ConvertResult(System.Collections.ObjectModel.Collection<System.Management.Automation.PSObject> psObjects)
         {
-            var result = psObjects.ConvertToCollection<T>();
-
-            return result;
+            return psObjects.ConvertToCollection<T>();
         }
 
         /// <summary>

@@ -44,8 +44,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
 				if (ag.UserFilterEnabled)
 				{	
 					var filteredUsers = allUsers.Where(x => ag.AssociatedUserNames.Contains(x.Name)).ToList();
-					System.Guid? appGrpUid = ag.UUID;
-					appGrpUsers = XenAppDataProvider.GetAclUsers(filteredUsers, null, appGrpUid);
+					appGrpUsers = XenAppDataProvider.GetAclUsers(filteredUsers, null, ag.UUID);
 				}
 	
 				foreach (System.Guid desktopGroupUid in ag.AssociatedDesktopGroupUUIDs)
@@ -60,8 +59,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
 						{
 							// Copied so that setting ApplicationGroupID does not alter the shared
 							// desktop group entry.
-							AclUser copyU = new AclUser(u) { ApplicationGroupID = ag.UUID };
-							appGrpUsers.Add(copyU);
+							appGrpUsers.Add(new AclUser(u) { ApplicationGroupID = ag.UUID });
 						}
 					}
 				}

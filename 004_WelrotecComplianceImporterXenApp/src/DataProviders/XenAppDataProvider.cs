@@ -270,13 +270,13 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
             foreach (var user in users)
             {
 
-                var ACLuser = new AclUser()
+                UsersList.Add(new AclUser()
                 {
                     UserName = user.Name,
                     Sid = user.SID,
                     ApplicationGroupID = appGroupUid,
                     DesktopGroupID = deliveryGroupUid
-                }; UsersList.Add(ACLuser);
+                });
             }
             return UsersList;
         }
@@ -843,8 +843,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                     {
                         // Power-on stops at the first machine that accepts the command. Acceptance
                         // only means the command was sent, not that the machine started.
-                        bool result = PowerOnDesktop(desktop, adminAddress);
-                        if (result)
+                        if (PowerOnDesktop(desktop, adminAddress))
                         {
                             dskGrp.ActiveMachineUid = desktop.MachineUid;
                             break;
