@@ -34,8 +34,8 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
 		public static Dictionary<System.Guid, List<AclUser>> GetApplicationGroupUsers(object appGrpList, IList<Citrix.Broker.Admin.SDK.User> allUsers, Dictionary<System.Guid, List<AclUser>> desktopGroupUsers)
 		{
 			Dictionary<System.Guid, List<AclUser>> applicationGroupUsers = new Dictionary<System.Guid, List<AclUser>>();
-			IList<Citrix.Broker.Admin.SDK.ApplicationGroup> appGrpList2 =(IList<Citrix.Broker.Admin.SDK.ApplicationGroup>) appGrpList;
-			foreach (Citrix.Broker.Admin.SDK.ApplicationGroup ag in appGrpList2.ToList())
+			IList<Citrix.Broker.Admin.SDK.ApplicationGroup> applicationGroups =(IList<Citrix.Broker.Admin.SDK.ApplicationGroup>) appGrpList;
+			foreach (Citrix.Broker.Admin.SDK.ApplicationGroup ag in applicationGroups.ToList())
 			{
 				var appGrpUsers = new List<AclUser>();
 
