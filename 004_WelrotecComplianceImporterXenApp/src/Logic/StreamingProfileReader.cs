@@ -17,22 +17,22 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
         #region Imports
 
         [DllImport("offreg.dll", EntryPoint = "OROpenHive", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-        static extern UInt32 OpenRegHive(string p_FilePath, out IntPtr p_SubKeyHandle);
+        static extern UInt32 OpenRegHive(string p_FilePath, out IntPtr p_HiveHandle);
 
         [DllImport("offreg.dll", EntryPoint = "ORCloseHive", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
         static extern UInt32 CloseRegHive(IntPtr p_CurrentHiveHandle);
 
         [DllImport("offreg.dll", EntryPoint = "OROpenKey", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-        static extern UInt32 OpenRegKey(IntPtr p_CurrenKeyHandle, string p_SubKeyName, out IntPtr p_SubKeyHandle);
+        static extern UInt32 OpenRegKey(IntPtr p_CurrentKeyHandle, string p_SubKeyName, out IntPtr p_SubKeyHandle);
 
         [DllImport("offreg.dll", EntryPoint = "ORCloseKey", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-        static extern UInt32 CloseRegKey(IntPtr p_CurrenKeyHandle);
+        static extern UInt32 CloseRegKey(IntPtr p_CurrentKeyHandle);
 
         [DllImport("offreg.dll", EntryPoint = "OREnumKey", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-        static extern UInt32 GetChildKeyNames(IntPtr p_CurrenKeyHandle, Int32 p_Index, [In, Out] char[] p_ChildKeyNameBuffer, ref Int32 p_BufferSize, IntPtr p_ClassBuffer, IntPtr p_ClassBufferSize, IntPtr p_LastWriteTime);
+        static extern UInt32 GetChildKeyNames(IntPtr p_CurrentKeyHandle, Int32 p_Index, [In, Out] char[] p_ChildKeyNameBuffer, ref Int32 p_BufferSize, IntPtr p_ClassBuffer, IntPtr p_ClassBufferSize, IntPtr p_LastWriteTime);
 
         [DllImport("offreg.dll", EntryPoint = "ORGetValue", CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall, SetLastError = true)]
-        static extern UInt32 GetRegValue(IntPtr p_CurrenKeyHandle, string p_SubKeyName, string p_SubKeyValueName, out UInt32 p_KeyType, byte[] p_KeyData, ref Int32 p_KeyDataSize);
+        static extern UInt32 GetRegValue(IntPtr p_CurrentKeyHandle, string p_SubKeyName, string p_SubKeyValueName, out UInt32 p_KeyType, byte[] p_KeyData, ref Int32 p_KeyDataSize);
 
 
 
@@ -55,10 +55,10 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
             }
             
 
-            string p_GuidVer;
+            string latestTarget;
             try
             {
-                p_GuidVer = GetLatestTarget(p_FilePath);
+                latestTarget = GetLatestTarget(p_FilePath);
             }
             catch(Exception err)
             {
@@ -67,8 +67,8 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
             }
             
 
-            string p_InstallRootPath = String.Empty;
-            string p_TempPath = String.Empty;
+            string installRootPath = String.Empty;
+            string tempPath = String.Empty;
 
             string remoteFileNamePath = "InstallRoot.dat";
 
@@ -76,18 +76,18 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
             {
                 if (p_FilePath.ToLower().StartsWith("http"))
                 {
-                    string remoteFilePath = String.Format(@"{0}{1}/{2}", p_FilePath.Substring(0, p_FilePath.LastIndexOf('/') + 1), p_GuidVer,
+                    string remoteFilePath = String.Format(@"{0}{1}/{2}", p_FilePath.Substring(0, p_FilePath.LastIndexOf('/') + 1), latestTarget,
                         remoteFileNamePath);
 
                     // The GUID prefix keeps concurrent downloads from overwriting each other in
                     // the working directory.
-                    p_TempPath = String.Format("{0}_{1}", Guid.NewGuid().ToString(), remoteFileNamePath);
+                    tempPath = String.Format("{0}_{1}", Guid.NewGuid().ToString(), remoteFileNamePath);
 
                     Logger.LogMessage(MessageType.Informational, "Attempting to download streaming profile at {0}.", remoteFilePath);
                     try
                     {
                         using (WebClient client = new WebClient())
-                            client.DownloadFile(remoteFilePath, p_TempPath);
+                            client.DownloadFile(remoteFilePath, tempPath);
                     }
                     catch
                     {
@@ -95,28 +95,28 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
                         throw;
                     }
 
-                    p_InstallRootPath = p_TempPath;
+                    installRootPath = tempPath;
                 }
                 else
                 {
-                    p_InstallRootPath = Path.Combine(Path.GetDirectoryName(p_FilePath), p_GuidVer, remoteFileNamePath);
+                    installRootPath = Path.Combine(Path.GetDirectoryName(p_FilePath), latestTarget, remoteFileNamePath);
                 }
 
-                msiDetails = RetrieveMsiData(p_InstallRootPath);
+                msiDetails = RetrieveMsiData(installRootPath);
             }
             catch (Exception err)
             {
-                Logger.LogMessage(MessageType.Error, "Failed to process offline registry for streaming profile file: {0}\n{1}", p_InstallRootPath, err.StackTrace);
+                Logger.LogMessage(MessageType.Error, "Failed to process offline registry for streaming profile file: {0}\n{1}", installRootPath, err.StackTrace);
                 return msiDetails;
             }
             finally
             {
-                // In the local case p_TempPath stays empty, File.Exists returns false for it, and
+                // In the local case tempPath stays empty, File.Exists returns false for it, and
                 // so the profile's own hive is never deleted.
-                if (File.Exists(p_TempPath))
+                if (File.Exists(tempPath))
                 {
                     Logger.LogMessage(MessageType.Informational, "Removing downloaded {0} file.", remoteFileNamePath);
-                    File.Delete(p_TempPath);
+                    File.Delete(tempPath);
                 }
                 
             }
@@ -159,22 +159,22 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
             if (p_KeyHandle == IntPtr.Zero)
                 return childKeys;
 
-            UInt32 p_Code = 0x0;
+            UInt32 returnCode = 0x0;
 
-            Int32 p_KeyNameBufferSize;
+            Int32 keyNameBufferSize;
             Int32 index = 0;
             // Enumeration stops at the first non-zero code, which is normally the end of the
             // subkeys, but any error also ends the list silently.
-            while (p_Code == 0x0)
+            while (returnCode == 0x0)
             {
-                p_KeyNameBufferSize = 1025;
+                keyNameBufferSize = 1025;
                 // The size is reset on every pass because the call overwrites it. The buffer is
                 // then converted whole, so names keep trailing NUL padding up to 1025 chars.
-                char[] p_KeyNameBuffer = new char[1025];
+                char[] keyNameBuffer = new char[1025];
 
-                p_Code = GetChildKeyNames(p_KeyHandle, index, p_KeyNameBuffer, ref p_KeyNameBufferSize, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
-                if (p_Code == 0x0)
-                    childKeys.Add(new string(p_KeyNameBuffer));
+                returnCode = GetChildKeyNames(p_KeyHandle, index, keyNameBuffer, ref keyNameBufferSize, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+                if (returnCode == 0x0)
+                    childKeys.Add(new string(keyNameBuffer));
 
                 index++;
             }
@@ -227,58 +227,58 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
                 return msiDetails;
             }
 
-            IntPtr p_RegHiveHandle;
+            IntPtr hiveHandle;
             // Return codes are ignored here, so a hive that fails to open leaves a zero handle and
             // produces no child keys.
-            OpenRegHive(p_InstallRootPath, out p_RegHiveHandle);
+            OpenRegHive(p_InstallRootPath, out hiveHandle);
 
 
-            IntPtr p_SubKeyHandle;
-            OpenRegKey(p_RegHiveHandle, @"REGISTRY\MACHINE\software\Wow6432node\Microsoft\Windows\CurrentVersion\Uninstall", out p_SubKeyHandle);
+            IntPtr uninstallKey32Handle;
+            OpenRegKey(hiveHandle, @"REGISTRY\MACHINE\software\Wow6432node\Microsoft\Windows\CurrentVersion\Uninstall", out uninstallKey32Handle);
 
             // if looking for WOW64 returns nothing, try without the 'w' 
-            if (GetChildKeys(p_SubKeyHandle).Count == 0)
+            if (GetChildKeys(uninstallKey32Handle).Count == 0)
             {
                 // The empty key is closed first; a failed fallback open then leaves no handle.
-                if (p_SubKeyHandle != IntPtr.Zero)
-                    CloseRegKey(p_SubKeyHandle);
-                p_SubKeyHandle = IntPtr.Zero;
-                OpenRegKey(p_RegHiveHandle, @"REGISTRY\MACHINE\software\_ow6432node\Microsoft\Windows\CurrentVersion\Uninstall", out p_SubKeyHandle);
+                if (uninstallKey32Handle != IntPtr.Zero)
+                    CloseRegKey(uninstallKey32Handle);
+                uninstallKey32Handle = IntPtr.Zero;
+                OpenRegKey(hiveHandle, @"REGISTRY\MACHINE\software\_ow6432node\Microsoft\Windows\CurrentVersion\Uninstall", out uninstallKey32Handle);
             }
 
             // Each key name is passed as a relative subkey to ORGetValue, so the values are read
             // without opening each child key.
-            foreach(string key in GetChildKeys(p_SubKeyHandle))
+            foreach(string key in GetChildKeys(uninstallKey32Handle))
             {
-                string DisplayName = GetRegistryValue(p_SubKeyHandle, key, "DisplayName");
-                string Version = GetRegistryValue(p_SubKeyHandle, key, "DisplayVersion");
-                string Publisher = GetRegistryValue(p_SubKeyHandle, key, "Publisher");
+                string DisplayName = GetRegistryValue(uninstallKey32Handle, key, "DisplayName");
+                string Version = GetRegistryValue(uninstallKey32Handle, key, "DisplayVersion");
+                string Publisher = GetRegistryValue(uninstallKey32Handle, key, "Publisher");
                 msiDetails.Add(new MsiData(DisplayName, Version, Publisher));
                 Logger.LogMessage(MessageType.Informational, "Found installer evidence from 32bit registry '{0}'; '{1}'; '{2}'", DisplayName, Version, Publisher);
             }
 
             // The first handle was closed before the fallback path was opened, so this closes
             // the one still open.
-            if (p_SubKeyHandle != IntPtr.Zero)
-                CloseRegKey(p_SubKeyHandle);
+            if (uninstallKey32Handle != IntPtr.Zero)
+                CloseRegKey(uninstallKey32Handle);
 
-            IntPtr p_SubKeyHandle2;
-            OpenRegKey(p_RegHiveHandle, @"REGISTRY\MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", out p_SubKeyHandle2);
+            IntPtr uninstallKey64Handle;
+            OpenRegKey(hiveHandle, @"REGISTRY\MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall", out uninstallKey64Handle);
 
-            foreach (string key in GetChildKeys(p_SubKeyHandle2))
+            foreach (string key in GetChildKeys(uninstallKey64Handle))
             {
-                string DisplayName = GetRegistryValue(p_SubKeyHandle2, key, "DisplayName");
-                string Version = GetRegistryValue(p_SubKeyHandle2, key, "DisplayVersion");
-                string Publisher = GetRegistryValue(p_SubKeyHandle2, key, "Publisher");
+                string DisplayName = GetRegistryValue(uninstallKey64Handle, key, "DisplayName");
+                string Version = GetRegistryValue(uninstallKey64Handle, key, "DisplayVersion");
+                string Publisher = GetRegistryValue(uninstallKey64Handle, key, "Publisher");
                 msiDetails.Add(new MsiData(DisplayName, Version, Publisher));
                 Logger.LogMessage(MessageType.Informational, "Found installer evidence from 64bit registry '{0}'; '{1}'; '{2}'", DisplayName, Version, Publisher);
             }
 
-            if (p_SubKeyHandle2 != IntPtr.Zero)
-                CloseRegKey(p_SubKeyHandle2);
+            if (uninstallKey64Handle != IntPtr.Zero)
+                CloseRegKey(uninstallKey64Handle);
 
             
-            CloseRegHive(p_RegHiveHandle);
+            CloseRegHive(hiveHandle);
 
             Logger.LogMessage(MessageType.Informational, "Found {0} installer evidence record(s) in App-V registry hive", msiDetails.Count);
             
