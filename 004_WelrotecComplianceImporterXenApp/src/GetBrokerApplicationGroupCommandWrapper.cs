@@ -595,200 +595,200 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
                 // The cmdlet name and every parameter key below are plain strings. They must match
                 // the broker cmdlet exactly. Renaming a C# property does not rename the key it is
                 // sent under.
-                Command _command = new Command("Get-BrokerApplicationGroup");
+                Command command = new Command("Get-BrokerApplicationGroup");
                 if(_Uid_set)
                 {
                 
                     // The value is read back through the property at build time. What is sent is
                     // whatever the SDK command holds now, not what it held when the setter ran.
-                    _command.Parameters.Add("Uid", Uid);
+                    command.Parameters.Add("Uid", Uid);
                 }
                 if(_Name_set)
                 {
                 
-                    _command.Parameters.Add("Name", Name);
+                    command.Parameters.Add("Name", Name);
                 }
                 if(_AssociatedDesktopGroupPriority_set)
                 {
                 
-                    _command.Parameters.Add("AssociatedDesktopGroupPriority", AssociatedDesktopGroupPriority);
+                    command.Parameters.Add("AssociatedDesktopGroupPriority", AssociatedDesktopGroupPriority);
                 }
                 if(_AssociatedDesktopGroupUid_set)
                 {
                 
-                    _command.Parameters.Add("AssociatedDesktopGroupUid", AssociatedDesktopGroupUid);
+                    command.Parameters.Add("AssociatedDesktopGroupUid", AssociatedDesktopGroupUid);
                 }
                 if(_AssociatedDesktopGroupUUID_set)
                 {
                 
-                    _command.Parameters.Add("AssociatedDesktopGroupUUID", AssociatedDesktopGroupUUID);
+                    command.Parameters.Add("AssociatedDesktopGroupUUID", AssociatedDesktopGroupUUID);
                 }
                 if(_AssociatedUserFullName_set)
                 {
                 
-                    _command.Parameters.Add("AssociatedUserFullName", AssociatedUserFullName);
+                    command.Parameters.Add("AssociatedUserFullName", AssociatedUserFullName);
                 }
                 if(_AssociatedUserName_set)
                 {
                 
-                    _command.Parameters.Add("AssociatedUserName", AssociatedUserName);
+                    command.Parameters.Add("AssociatedUserName", AssociatedUserName);
                 }
                 if(_AssociatedUserSID_set)
                 {
                 
-                    _command.Parameters.Add("AssociatedUserSID", AssociatedUserSID);
+                    command.Parameters.Add("AssociatedUserSID", AssociatedUserSID);
                 }
                 if(_AssociatedUserUPN_set)
                 {
                 
-                    _command.Parameters.Add("AssociatedUserUPN", AssociatedUserUPN);
+                    command.Parameters.Add("AssociatedUserUPN", AssociatedUserUPN);
                 }
                 if(_Description_set)
                 {
                 
-                    _command.Parameters.Add("Description", Description);
+                    command.Parameters.Add("Description", Description);
                 }
                 if(_Enabled_set)
                 {
                 
-                    _command.Parameters.Add("Enabled", Enabled);
+                    command.Parameters.Add("Enabled", Enabled);
                 }
                 if(_Metadata_set)
                 {
                 
-                    _command.Parameters.Add("Metadata", Metadata);
+                    command.Parameters.Add("Metadata", Metadata);
                 }
                 if(_RestrictToTag_set)
                 {
                 
-                    _command.Parameters.Add("RestrictToTag", RestrictToTag);
+                    command.Parameters.Add("RestrictToTag", RestrictToTag);
                 }
                 if(_ScopeId_set)
                 {
                 
-                    _command.Parameters.Add("ScopeId", ScopeId);
+                    command.Parameters.Add("ScopeId", ScopeId);
                 }
                 if(_ScopeName_set)
                 {
                 
-                    _command.Parameters.Add("ScopeName", ScopeName);
+                    command.Parameters.Add("ScopeName", ScopeName);
                 }
                 if(_SessionSharingEnabled_set)
                 {
                 
-                    _command.Parameters.Add("SessionSharingEnabled", SessionSharingEnabled);
+                    command.Parameters.Add("SessionSharingEnabled", SessionSharingEnabled);
                 }
                 if(_SingleAppPerSession_set)
                 {
                 
-                    _command.Parameters.Add("SingleAppPerSession", SingleAppPerSession);
+                    command.Parameters.Add("SingleAppPerSession", SingleAppPerSession);
                 }
                 if(_Tag_set)
                 {
                 
-                    _command.Parameters.Add("Tag", Tag);
+                    command.Parameters.Add("Tag", Tag);
                 }
                 if(_TenantId_set)
                 {
                 
                     // TenantId is a Nullable<Guid>; when assigned null it is added here as a null
                     // value.
-                    _command.Parameters.Add("TenantId", TenantId);
+                    command.Parameters.Add("TenantId", TenantId);
                 }
                 if(_TotalApplications_set)
                 {
                 
-                    _command.Parameters.Add("TotalApplications", TotalApplications);
+                    command.Parameters.Add("TotalApplications", TotalApplications);
                 }
                 if(_TotalMachines_set)
                 {
                 
-                    _command.Parameters.Add("TotalMachines", TotalMachines);
+                    command.Parameters.Add("TotalMachines", TotalMachines);
                 }
                 if(_TotalMachinesWithTagRestriction_set)
                 {
                 
-                    _command.Parameters.Add("TotalMachinesWithTagRestriction", TotalMachinesWithTagRestriction);
+                    command.Parameters.Add("TotalMachinesWithTagRestriction", TotalMachinesWithTagRestriction);
                 }
                 if(_UserFilterEnabled_set)
                 {
                 
-                    _command.Parameters.Add("UserFilterEnabled", UserFilterEnabled);
+                    command.Parameters.Add("UserFilterEnabled", UserFilterEnabled);
                 }
                 if(_UUID_set)
                 {
                 
-                    _command.Parameters.Add("UUID", UUID);
+                    command.Parameters.Add("UUID", UUID);
                 }
                 if(_ApplicationUid_set)
                 {
                 
-                    _command.Parameters.Add("ApplicationUid", ApplicationUid);
+                    command.Parameters.Add("ApplicationUid", ApplicationUid);
                 }
                 if(_DesktopGroupUid_set)
                 {
                 
-                    _command.Parameters.Add("DesktopGroupUid", DesktopGroupUid);
+                    command.Parameters.Add("DesktopGroupUid", DesktopGroupUid);
                 }
                 if(_TagUid_set)
                 {
                 
-                    _command.Parameters.Add("TagUid", TagUid);
+                    command.Parameters.Add("TagUid", TagUid);
                 }
                 if(_UserSID_set)
                 {
                 
-                    _command.Parameters.Add("UserSID", UserSID);
+                    command.Parameters.Add("UserSID", UserSID);
                 }
                 if(_Property_set)
                 {
                 
                     // Sends the caller's array as is; an empty array is still sent because the
                     // flag is set.
-                    _command.Parameters.Add("Property", Property);
+                    command.Parameters.Add("Property", Property);
                 }
                 if(_ReturnTotalRecordCount_set)
                 {
                 
                     // Passed as the SwitchParameter itself, so an explicit false reaches the
                     // cmdlet.
-                    _command.Parameters.Add("ReturnTotalRecordCount", ReturnTotalRecordCount);
+                    command.Parameters.Add("ReturnTotalRecordCount", ReturnTotalRecordCount);
                 }
                 if(_MaxRecordCount_set)
                 {
                 
-                    _command.Parameters.Add("MaxRecordCount", MaxRecordCount);
+                    command.Parameters.Add("MaxRecordCount", MaxRecordCount);
                 }
                 if(_Skip_set)
                 {
                 
-                    _command.Parameters.Add("Skip", Skip);
+                    command.Parameters.Add("Skip", Skip);
                 }
                 if(_SortBy_set)
                 {
                 
-                    _command.Parameters.Add("SortBy", SortBy);
+                    command.Parameters.Add("SortBy", SortBy);
                 }
                 if(_Filter_set)
                 {
                 
-                    _command.Parameters.Add("Filter", Filter);
+                    command.Parameters.Add("Filter", Filter);
                 }
                 if(_AdminAddress_set)
                 {
                 
-                    _command.Parameters.Add("AdminAddress", AdminAddress);
+                    command.Parameters.Add("AdminAddress", AdminAddress);
                 }
                 if(_BearerToken_set)
                 {
                 
                     // Only added when the caller assigned a token; otherwise the cmdlet uses
                     // whatever authentication the runspace already has.
-                    _command.Parameters.Add("BearerToken", BearerToken);
+                    command.Parameters.Add("BearerToken", BearerToken);
                 }
                 // Parameters that were never assigned are absent, not defaulted, so the broker
                 // applies its own defaults for them.
-                return _command;
+                return command;
             }
         }
     }
