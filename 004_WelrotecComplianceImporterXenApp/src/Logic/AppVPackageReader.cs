@@ -70,7 +70,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.Logic
                 if (Directory.Exists(extractedPath))
                 {
                     DirectoryInfo directory = new DirectoryInfo(extractedPath);
-                    foreach (FileInfo files in directory.GetFiles()) files.Delete();
+                    foreach (FileInfo file in directory.GetFiles()) file.Delete();
                     foreach (DirectoryInfo subDirectory in directory.GetDirectories()) subDirectory.Delete(true);
                     directory.Delete();
                 }
