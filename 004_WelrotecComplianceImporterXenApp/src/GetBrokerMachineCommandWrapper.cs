@@ -14,7 +14,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
     {
         /// <summary>
         /// Acts as the storage for every option value. The getters read it back, and Command copies
-        /// from it. The shown code never runs it as a cmdlet itself. It is created once in the
+        /// from it. The wrapper never runs it as a cmdlet itself. It is created once in the
         /// constructor and never replaced, so each property keeps its value for the wrapper's
         /// lifetime.
         /// </summary>
