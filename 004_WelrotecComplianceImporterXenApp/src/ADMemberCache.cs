@@ -153,7 +153,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
             Logger.LogMessage(MessageType.Informational, "Getting all users in group " + p_GroupName);
             // This fills both dictionaries for the group and every nested group, so the lookups
             // below read only cached data.
-            CaclulateAndCacheUsersInGroup(p_GroupName);
+            CalculateAndCacheUsersInGroup(p_GroupName);
 
             // The related-groups entry is written only when the group was found, so a missing or
             // failed group contributes no users.
@@ -181,7 +181,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
         /// Gets user account names in a specified group and caches them together with the groups it contains
         /// </summary>
         /// <param name="p_GroupName">Name of the group to find</param>
-        private void CaclulateAndCacheUsersInGroup(string p_GroupName)
+        private void CalculateAndCacheUsersInGroup(string p_GroupName)
         {
             // A group already cached is never fetched again, which also makes the recursive call
             // below stop on groups seen before.
@@ -197,19 +197,19 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
                 {
                     using (PrincipalContext context = new PrincipalContext(ContextType.Domain, m_DomainName))
                     {
-                        GroupPrincipal gp = GroupPrincipal.FindByIdentity(context, IdentityType.SamAccountName, p_GroupName);
-                        if (gp != null)
+                        GroupPrincipal groupPrincipal = GroupPrincipal.FindByIdentity(context, IdentityType.SamAccountName, p_GroupName);
+                        if (groupPrincipal != null)
                         {
                             Logger.LogMessage(MessageType.Informational, "  Found group '{0}' in AD for domain '{1}'.", p_GroupName, m_DomainName);
 
-                            dn = gp.DistinguishedName;
+                            dn = groupPrincipal.DistinguishedName;
 
-                            foreach (Principal user in gp.GetMembers(false))
+                            foreach (Principal member in groupPrincipal.GetMembers(false))
                             {
-                                if (user is UserPrincipal)
+                                if (member is UserPrincipal)
                                 {
                                     // Verify the user account is also enabled
-                                    UserPrincipal userPrincipal = user as UserPrincipal;
+                                    UserPrincipal userPrincipal = member as UserPrincipal;
                                     // Members from GetMembers may not carry the Enabled state, so
                                     // each user is looked up again by SAM account name before the
                                     // check.
@@ -219,18 +219,18 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
                                     // account is left out.
                                     if (resolvedUser != null && resolvedUser.Enabled.HasValue && resolvedUser.Enabled.Value)
                                     {
-                                        adAccounts.Add(user.SamAccountName);
+                                        adAccounts.Add(member.SamAccountName);
                                     }
                                     else
                                     {
-                                        Logger.LogMessage(MessageType.Informational, "Skipping disabled user account {0}", user.SamAccountName);
+                                        Logger.LogMessage(MessageType.Informational, "Skipping disabled user account {0}", member.SamAccountName);
                                     }
                                 }
-                                else if (user is GroupPrincipal)
+                                else if (member is GroupPrincipal)
                                 {
                                     // Nested groups are kept by SAM account name, which the
                                     // recursive lookup then searches.
-                                    relatedGroups.Add(user.SamAccountName);
+                                    relatedGroups.Add(member.SamAccountName);
                                 }
                             }
 
@@ -250,7 +250,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent
                                 foreach (var groupname in relatedGroups)
                                 {
                                     // Add in child users to the list
-                                    CaclulateAndCacheUsersInGroup(groupname);
+                                    CalculateAndCacheUsersInGroup(groupname);
                                 }
                             }
                         }
