@@ -303,7 +303,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
             {
                 // Local
                 p_AclApplication.IsStreamedProfile = false;
-                ResoveLocalApplicationDetails(p_XaApplication, ref p_AclApplication);
+                ResolveLocalApplicationDetails(p_XaApplication, ref p_AclApplication);
             }
             else if (p_XaApplication.IsStreamed)
             {
@@ -331,7 +331,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
         /// </summary>
         /// <param name="p_XaApplication">XenApp application instance</param>
         /// <param name="p_AclApplication">Aggregator application context instance</param>
-        private void ResoveLocalApplicationDetails(XaApplication p_XaApplication, ref AclApplication p_AclApplication)
+        private void ResolveLocalApplicationDetails(XaApplication p_XaApplication, ref AclApplication p_AclApplication)
         {
             if (string.IsNullOrEmpty(p_XaApplication.CommandLineExecutable))
             {
@@ -514,24 +514,24 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
             }
 
             // Resolve streaming profile file location and validate
-            string p = p_XaApplication.ProfileLocation;
+            string profilePath = p_XaApplication.ProfileLocation;
             // HTTP locations are passed to XPathDocument unchanged; only share paths go through
             // CleanXenAppFilePath.
-            if (p.StartsWith(@"\"))
+            if (profilePath.StartsWith(@"\"))
             {
                 // This is a regular file in a UNC path
-                p = DataHelper.CleanXenAppFilePath(p, true);
+                profilePath = DataHelper.CleanXenAppFilePath(profilePath, true);
             }
 
             // try getting file from the given location
             XPathDocument doc;
             try
             {
-                doc = new XPathDocument(p);
+                doc = new XPathDocument(profilePath);
             }
             catch (Exception e)
             {
-                Logger.LogMessage(MessageType.Error, e.Message.ToString());
+                Logger.LogMessage(MessageType.Error, e.Message);
                 Logger.LogMessage(MessageType.Error, "Failed to read the profile from {0}.", p_XaApplication.ProfileLocation);
                 // Rethrown so that ResolveApplicationFileDetails logs the profile as skipped and
                 // the record keeps no streamed details.
@@ -548,14 +548,14 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                 // The application node name must exactly match its corresponding application's program name in XA
                 // XPath decodes no entities, so the name is quoted as it is, in double quotes when
                 // it holds an apostrophe.
-                string a = p_XaApplication.ProfileProgramName.Contains("'") ? "\"" + p_XaApplication.ProfileProgramName + "\"" : "'" + p_XaApplication.ProfileProgramName + "'";
+                string quotedProgramName = p_XaApplication.ProfileProgramName.Contains("'") ? "\"" + p_XaApplication.ProfileProgramName + "\"" : "'" + p_XaApplication.ProfileProgramName + "'";
 
-                string f = DataHelper.GetXpathValueSingle(xpathNav, null, string.Format("/Package/Targets/Target/Apps/App[Name={0}]/InitialExe[1]", a));
-                if (!string.IsNullOrEmpty(f))
+                string initialExe = DataHelper.GetXpathValueSingle(xpathNav, null, string.Format("/Package/Targets/Target/Apps/App[Name={0}]/InitialExe[1]", quotedProgramName));
+                if (!string.IsNullOrEmpty(initialExe))
                 {
-                    fileName = Path.GetFileName(DataHelper.CleanXenAppFilePath(f, false));
+                    fileName = Path.GetFileName(DataHelper.CleanXenAppFilePath(initialExe, false));
                 }
-                version = DataHelper.GetXpathValueSingle(xpathNav, null, string.Format("/Package/Targets/Target/Apps/App[Name={0}]/Version[1]", a));
+                version = DataHelper.GetXpathValueSingle(xpathNav, null, string.Format("/Package/Targets/Target/Apps/App[Name={0}]/Version[1]", quotedProgramName));
             }
             catch
             {
@@ -575,7 +575,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
             {
                 // The same resolved path is read again for registry data; a failure here is logged
                 // and leaves StreamedProfileMsiData unchanged.
-                p_AclApplication.StreamedProfileMsiData = StreamingProfileReader.Process(p);
+                p_AclApplication.StreamedProfileMsiData = StreamingProfileReader.Process(profilePath);
                 Logger.LogMessage(MessageType.Informational, "Found {0} application installation records in the registry", p_AclApplication.StreamedProfileMsiData.Count);
             }
             catch
@@ -594,16 +594,16 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
         /// <returns>The ACL user list</returns>
         private Dictionary<string, AclUser> GetUsersFromGroup(string p_GroupName, string p_DomainName, bool p_IsLocal, bool p_DiscardLocalUsers)
         {
-            Dictionary<string, AclUser> aclUser;
+            Dictionary<string, AclUser> aclUsers;
             // Local groups are read from the machine named by p_DomainName; domain groups go
             // through the per-domain AD cache.
             if (p_IsLocal)
             {
-                aclUser = GetLocalUsersFromGroup(p_GroupName, p_DomainName);
+                aclUsers = GetLocalUsersFromGroup(p_GroupName, p_DomainName);
             }
             else
             {
-                aclUser = new Dictionary<string, AclUser>();
+                aclUsers = new Dictionary<string, AclUser>();
 
                 HashSet<string> memberSamAccountNameList = null;
                 string fullDomainName = null;
@@ -625,14 +625,14 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                         newaclUser.DomainFlatName = p_DomainName;
 
                         // Keyed by AclUser.Key, the first user with a given key is kept.
-                        if (!aclUser.ContainsKey(newaclUser.Key))
+                        if (!aclUsers.ContainsKey(newaclUser.Key))
                         {
-                            aclUser.Add(newaclUser.Key, newaclUser);
+                            aclUsers.Add(newaclUser.Key, newaclUser);
                         }
                     }
                 }
             }
-            return aclUser;
+            return aclUsers;
         }
 
         /// <summary>
@@ -643,7 +643,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
         /// <returns>The list of local users as ACL users</returns>
         private Dictionary<string, AclUser> GetLocalUsersFromGroup(string p_GroupName, string p_DomainName)
         {
-            Dictionary<string, AclUser> aclUser = new Dictionary<string, AclUser>();
+            Dictionary<string, AclUser> aclUsers = new Dictionary<string, AclUser>();
 
             Logger.LogMessage(MessageType.Informational, "Fetching users from inside local group '{0}' on machine '{1}'", p_GroupName, p_DomainName);
 
@@ -690,17 +690,17 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                             {
                                 // Domain computers and other non-user principals are passed over
                                 // above, so the cast always yields a user.
-                                UserPrincipal userPricipal = p as UserPrincipal;
+                                UserPrincipal userPrincipal = p as UserPrincipal;
 
                                 totalAdUserInSpecifiedLocalGroupCount++;
 
                                 // Verify the user account is also enabled 
-                                if (userPricipal.Enabled.HasValue && userPricipal.Enabled.Value)
+                                if (userPrincipal.Enabled.HasValue && userPrincipal.Enabled.Value)
                                 {
                                     AclUser newAclUser = GenerateAclUser(ldapFqdnToFlatNameDictionary, p);
                                     // Add throws on a repeated key; that is caught below and
                                     // counted as a failure rather than ending the loop.
-                                    aclUser.Add(newAclUser.Key, newAclUser);
+                                    aclUsers.Add(newAclUser.Key, newAclUser);
                                 }
                                 else
                                 {
@@ -736,7 +736,7 @@ namespace Welrotec.Compliance.Importer.XenAppAgent.DataProviders
                 Logger.LogMessage(MessageType.Warning, Resources.GroupNotFound, p_GroupName);
             }
 
-            return aclUser;
+            return aclUsers;
         }
 
         /// <summary>
