@@ -564,17 +564,16 @@ _GetBrokerDesktopGroupCommand.RemotePCCatalogUid = value;
 }
 }
 /// <summary>
-/// Property, and the members after it, live on SDK base classes and are reached through casts to
-/// those types. If a cast type is changed, the getter and setter must still reach the same member,
-/// or the value written here will not be the one read back when the Command is built.
+/// Property, and the members after it, are inherited by the wrapped command from SDK base
+/// classes.
 /// </summary>
 public string[] Property { 
 get {
-return ((Citrix.Broker.Admin.SDK.AdvancedGetCmdletBase)(_GetBrokerDesktopGroupCommand)).Property;
+return _GetBrokerDesktopGroupCommand.Property;
 } 
 set {
 _Property_set = true;
-((Citrix.Broker.Admin.SDK.AdvancedGetCmdletBase)(_GetBrokerDesktopGroupCommand)).Property = value;
+_GetBrokerDesktopGroupCommand.Property = value;
 }
 }
 /// <summary>
@@ -583,11 +582,11 @@ _Property_set = true;
 /// </summary>
 public System.Management.Automation.SwitchParameter ReturnTotalRecordCount { 
 get {
-return ((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).ReturnTotalRecordCount;
+return _GetBrokerDesktopGroupCommand.ReturnTotalRecordCount;
 } 
 set {
 _ReturnTotalRecordCount_set = true;
-((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).ReturnTotalRecordCount = value;
+_GetBrokerDesktopGroupCommand.ReturnTotalRecordCount = value;
 }
 }
 /// <summary>
@@ -596,11 +595,11 @@ _ReturnTotalRecordCount_set = true;
 /// </summary>
 public int MaxRecordCount { 
 get {
-return ((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).MaxRecordCount;
+return _GetBrokerDesktopGroupCommand.MaxRecordCount;
 } 
 set {
 _MaxRecordCount_set = true;
-((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).MaxRecordCount = value;
+_GetBrokerDesktopGroupCommand.MaxRecordCount = value;
 }
 }
 /// <summary>
@@ -609,29 +608,29 @@ _MaxRecordCount_set = true;
 /// </summary>
 public int Skip { 
 get {
-return ((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).Skip;
+return _GetBrokerDesktopGroupCommand.Skip;
 } 
 set {
 _Skip_set = true;
-((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).Skip = value;
+_GetBrokerDesktopGroupCommand.Skip = value;
 }
 }
 public string SortBy { 
 get {
-return ((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).SortBy;
+return _GetBrokerDesktopGroupCommand.SortBy;
 } 
 set {
 _SortBy_set = true;
-((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).SortBy = value;
+_GetBrokerDesktopGroupCommand.SortBy = value;
 }
 }
 public string Filter { 
 get {
-return ((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).Filter;
+return _GetBrokerDesktopGroupCommand.Filter;
 } 
 set {
 _Filter_set = true;
-((Citrix.Broker.Admin.SDK.AdvancedGetGroupCmdletBase)(_GetBrokerDesktopGroupCommand)).Filter = value;
+_GetBrokerDesktopGroupCommand.Filter = value;
 }
 }
 /// <summary>
@@ -640,11 +639,11 @@ _Filter_set = true;
 /// </summary>
 public string AdminAddress { 
 get {
-return ((Citrix.Broker.Admin.SDK.WCFCmdletBase)(_GetBrokerDesktopGroupCommand)).AdminAddress;
+return _GetBrokerDesktopGroupCommand.AdminAddress;
 } 
 set {
 _AdminAddress_set = true;
-((Citrix.Broker.Admin.SDK.WCFCmdletBase)(_GetBrokerDesktopGroupCommand)).AdminAddress = value;
+_GetBrokerDesktopGroupCommand.AdminAddress = value;
 }
 }
 /// <summary>
@@ -653,11 +652,11 @@ _AdminAddress_set = true;
 /// </summary>
 public string BearerToken { 
 get {
-return ((Citrix.Broker.Admin.SDK.WCFCmdletBase)(_GetBrokerDesktopGroupCommand)).BearerToken;
+return _GetBrokerDesktopGroupCommand.BearerToken;
 } 
 set {
 _BearerToken_set = true;
-((Citrix.Broker.Admin.SDK.WCFCmdletBase)(_GetBrokerDesktopGroupCommand)).BearerToken = value;
+_GetBrokerDesktopGroupCommand.BearerToken = value;
 }
 }
 /// <summary>
