@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using Welrotec.Compliance.Importer.XenAppAgent.DataHelpers;
 using Welrotec.Compliance.Importer.XenAppAgent.DataProviders;
 using Welrotec.Compliance.Importer.XenAppAgent.DataStructure;
-using Welrotec.Compliance.Importer.XenAppAgent.Exceptions;
 using System.Collections.Concurrent;
 using Citrix.Broker.Admin.SDK;
 using System.Xml;

@@ -4,7 +4,6 @@ using System.Management.Automation;
 using System.Management.Automation.Runspaces;
 using Citrix.Broker.Admin.SDK;
 using Welrotec.Compliance.Importer.XenAppAgent;
-using PowerShellSdk.Extensions;
 
 namespace Welrotec.Compliance.Importer.XenAppAgent
 {
