@@ -1,5 +1,3 @@
-using ADDMSource.Properties;
-
 namespace ADDMSource
 {
     /// <summary>
