@@ -1,9 +1,3 @@
-using System;
-using System.Data.SqlClient;
-using System.Xml.Serialization;
-using Welrotec.Importer.Staging.HPuCMDB.Properties;
-using Welrotec.Importer.Staging.HPuCMDB.wrCMDB;
-
 namespace Welrotec.Importer.Staging.HPuCMDB
 {
     /// <summary>

@@ -69,7 +69,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB {
             string tServerVersion = "";
             string tBuildNumber = "";
             System.Net.NetworkCredential tCredentials = new System.Net.NetworkCredential(p_UserName, p_Password);
-            // retrieving amount of records to retrieve
+            // retrieving the server version
             UriBuilder tUriConnect = new UriBuilder(p_Protocol, p_Server, p_Port, "/ucmdb-api/connect", "");
             System.Net.Security.RemoteCertificateValidationCallback tCertificateCallback = null;
             if (p_HTTPSCheckServerCertificate == false) {

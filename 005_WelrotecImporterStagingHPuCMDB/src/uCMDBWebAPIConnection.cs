@@ -38,7 +38,7 @@ namespace Welrotec.Importer.Staging.HPuCMDB
             string tServerVersion = "";
             string tBuildNumber = "";
             NetworkCredential tCredentials = new NetworkCredential(p_Server.Username, p_Server.Password);
-            // retrieving amount of records to retrieve
+            // retrieving the server version
             UriBuilder tUriConnect = new UriBuilder(p_Server.Protocol, p_Server.Address, p_Server.Port, "/ucmdb-api/connect", "");
             System.Net.Security.RemoteCertificateValidationCallback tCertificateCallback = null;
             if (p_Server.HttpsCheckServerCertificate == false) {
